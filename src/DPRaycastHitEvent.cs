@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+using ZenvoRix;
+
+/// <summary>
+/// A concrete subclass, so the generic UnityEvent can be serialized and shown in the inspector.
+/// </summary>
+[System.Serializable]
+public class DPRaycastHitEvent : UnityEvent<DPRaycastHit> { }

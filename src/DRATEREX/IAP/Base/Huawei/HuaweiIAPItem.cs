@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+namespace DRATEREX.IAP.Base.Huawei
+{
+    [Serializable]
+    public class HuaweiIAPItem
+    {
+        public string ID;
+        public string Title;
+        public string Description;
+        public string Price;
+        public bool IsPurchased;
+        public string Receipt;
+
+        public string PrintItemInfo()
+        {
+            string info = "ID : " + ID + " Price : " + Price + " IsPurchased : " + IsPurchased + " Title : " + Title + " Description : " + Description;
+            if (IsPurchased)
+            {
+                info += "\nReceipt : " + Receipt;
+            }
+            return info;
+        }
+    }
+}

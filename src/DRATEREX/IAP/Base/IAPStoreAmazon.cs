@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using DRATEREX.Deploy.Runtime;
+
+namespace DRATEREX.IAP.Base
+{
+    public class IAPStoreAmazon : IAPStoreUnity
+    {
+        protected override void SetPurchasingModule()
+        {
+            _purchasingModule = StandardPurchasingModule.Instance(AppStore.AmazonAppStore);
+        }
+    }
+}

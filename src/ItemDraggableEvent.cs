@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Events;
+
+/// <summary>
+/// A concrete subclass, so the generic UnityEvent can be serialized and shown in the inspector.
+/// </summary>
+[System.Serializable]
+public class ItemDraggableEvent : UnityEvent<ItemDraggable>
+{
+}
