@@ -1,0 +1,58 @@
+using System;
+using System.Globalization;
+using Starter = DRATEREX.Starter2.DPStarter;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+namespace TownHost
+{
+    /// <summary>
+    /// Starts the game as the Unity player would: loads the first scene, runs the frames and reads
+    /// commands from standard input (frames N, show, quit). The game's log goes to standard output.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            HostScenes.Register();
+            Engine.LoadFirstScene(0);
+            Engine.RunUntil(() => !Starter.IsPresent, 10f);
+
+            string line;
+            while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+            {
+                string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+                switch (words[0])
+                {
+                    case "frames":
+                        Engine.Run(words.Length > 1 ? int.Parse(words[1], CultureInfo.InvariantCulture) : 1);
+                        break;
+                    case "show":
+                        Show();
+                        break;
+                    case "quit":
+                        Application.Quit();
+                        break;
+                    default:
+                        Console.WriteLine("Unknown command: " + words[0] + " (frames N, show, quit)");
+                        break;
+                }
+            }
+            Application.Quit();
+            return 0;
+        }
+
+        private static void Show()
+        {
+            foreach (GameObject go in Engine.ActiveObjects())
+            {
+                Transform parent = go.transform.parent;
+                Console.WriteLine("{0} | scene {1} | parent {2} | position {3}", go.name, go.scene.name, parent == null ? "-" : parent.name, go.transform.position);
+            }
+        }
+    }
+}

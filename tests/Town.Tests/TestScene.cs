@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine.StandIn;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Town.Tests
+{
+    /// <summary>
+    /// Gives each test a fresh engine with the host's scenes and its own data folder.
+    /// </summary>
+    public abstract class TestScene : IDisposable
+    {
+        protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "town-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected TestScene()
+        {
+            Engine.Reset();
+            Engine.PersistentDataPath = DataPath;
+            TownHost.HostScenes.Register();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            if (Directory.Exists(DataPath))
+            {
+                Directory.Delete(DataPath, true);
+            }
+        }
+    }
+}
