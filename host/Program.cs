@@ -8,7 +8,7 @@ namespace TownHost
 {
     /// <summary>
     /// Starts the game as the Unity player would: loads the first scene, runs the frames and reads
-    /// commands from standard input (frames N, show, quit). The game's log goes to standard output.
+    /// commands from standard input (frames N, tap X Y, drag X1 Y1 X2 Y2, show, quit). The game's log goes to standard output.
     /// </summary>
     public static class Program
     {
@@ -31,6 +31,12 @@ namespace TownHost
                     case "frames":
                         Engine.Run(words.Length > 1 ? int.Parse(words[1], CultureInfo.InvariantCulture) : 1);
                         break;
+                    case "tap":
+                        Engine.Tap(Number(words, 1), Number(words, 2));
+                        break;
+                    case "drag":
+                        Engine.Drag(Number(words, 1), Number(words, 2), Number(words, 3), Number(words, 4));
+                        break;
                     case "show":
                         Show();
                         break;
@@ -38,7 +44,7 @@ namespace TownHost
                         Application.Quit();
                         break;
                     default:
-                        Console.WriteLine("Unknown command: " + words[0] + " (frames N, show, quit)");
+                        Console.WriteLine("Unknown command: " + words[0] + " (frames N, tap X Y, drag X1 Y1 X2 Y2, show, quit)");
                         break;
                 }
             }
@@ -46,10 +52,19 @@ namespace TownHost
             return 0;
         }
 
+        private static float Number(string[] words, int index)
+        {
+            return float.Parse(words[index], CultureInfo.InvariantCulture);
+        }
+
         private static void Show()
         {
             foreach (GameObject go in Engine.ActiveObjects())
             {
+                if ((go.hideFlags & HideFlags.HideInHierarchy) != 0)
+                {
+                    continue;
+                }
                 Transform parent = go.transform.parent;
                 Console.WriteLine("{0} | scene {1} | parent {2} | position {3}", go.name, go.scene.name, parent == null ? "-" : parent.name, go.transform.position);
             }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's Application, Debug, Time and the inspector attributes.
+// Stand-in for Unity's Application, Debug (with its logger and log handler), Time and the
+// inspector attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,6 +86,7 @@ namespace UnityEngine
             quitRequested = true;
             quitting?.Invoke();
             Runtime.Broadcast("OnApplicationQuit", null);
+            PlayerPrefs.Save();
         }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
@@ -107,28 +109,93 @@ namespace UnityEngine
 
         internal static TextWriter output = Console.Out;
 
-        private static void Write(LogType type, object message, string stackTrace = "")
+        private static readonly ILogHandler defaultHandler = new DebugLogHandler();
+
+        public static ILogger unityLogger { get; } = new Logger(defaultHandler);
+
+        internal static void ResetLogger()
         {
-            string text = message == null ? "Null" : message.ToString();
+            unityLogger.logHandler = defaultHandler;
+            unityLogger.logEnabled = true;
+            unityLogger.filterLogType = LogType.Log;
+        }
+
+        // The default log handler: standard output and Application.logMessageReceived.
+        private sealed class DebugLogHandler : ILogHandler
+        {
+            public void LogFormat(LogType logType, Object context, string format, params object[] args) { Write(logType, string.Format(format, args)); }
+            public void LogException(Exception e, Object context) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? ""); }
+        }
+
+        private static void Write(LogType type, string text, string stackTrace = "")
+        {
             string prefix = type == LogType.Log ? "" : "[" + type + "] ";
             output.WriteLine(prefix + text);
             output.Flush();
             Application.RaiseLog(text, stackTrace, type);
         }
 
-        public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-        public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
-        public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-        public static void LogException(Exception e) { Write(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? ""); }
-        public static void LogException(Exception e, Object context) { LogException(e); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
+        public static void Log(object message) { unityLogger.Log(LogType.Log, message); }
+        public static void Log(object message, Object context) { unityLogger.Log(LogType.Log, message, context); }
+        public static void LogFormat(string format, params object[] args) { unityLogger.LogFormat(LogType.Log, format, args); }
+        public static void LogWarning(object message) { unityLogger.Log(LogType.Warning, message); }
+        public static void LogWarning(object message, Object context) { unityLogger.Log(LogType.Warning, message, context); }
+        public static void LogWarningFormat(string format, params object[] args) { unityLogger.LogFormat(LogType.Warning, format, args); }
+        public static void LogError(object message) { unityLogger.Log(LogType.Error, message); }
+        public static void LogError(object message, Object context) { unityLogger.Log(LogType.Error, message, context); }
+        public static void LogErrorFormat(string format, params object[] args) { unityLogger.LogFormat(LogType.Error, format, args); }
+        public static void LogException(Exception e) { unityLogger.LogException(e); }
+        public static void LogException(Exception e, Object context) { unityLogger.LogException(e, context); }
+        public static void Assert(bool condition) { if (!condition) unityLogger.Log(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) unityLogger.Log(LogType.Assert, message); }
+    }
+
+    public interface ILogHandler
+    {
+        void LogFormat(LogType logType, Object context, string format, params object[] args);
+        void LogException(Exception exception, Object context);
+    }
+
+    public interface ILogger : ILogHandler
+    {
+        ILogHandler logHandler { get; set; }
+        bool logEnabled { get; set; }
+        LogType filterLogType { get; set; }
+        bool IsLogTypeAllowed(LogType logType);
+        void Log(LogType logType, object message);
+        void Log(LogType logType, object message, Object context);
+        void Log(object message);
+        void LogWarning(string tag, object message);
+        void LogError(string tag, object message);
+        void LogFormat(LogType logType, string format, params object[] args);
+        void LogException(Exception exception);
+    }
+
+    /// <summary>Filters by logEnabled and filterLogType, then hands on to its log handler.</summary>
+    public class Logger : ILogger
+    {
+        public Logger(ILogHandler logHandler) { this.logHandler = logHandler; }
+
+        public ILogHandler logHandler { get; set; }
+        public bool logEnabled { get; set; } = true;
+        public LogType filterLogType { get; set; } = LogType.Log;
+
+        public bool IsLogTypeAllowed(LogType logType)
+        {
+            return logEnabled && (logType == LogType.Exception || filterLogType == LogType.Exception || logType <= filterLogType);
+        }
+
+        private static string Text(object message) { return message == null ? "Null" : message.ToString(); }
+
+        public void Log(LogType logType, object message) { Log(logType, message, null); }
+        public void Log(LogType logType, object message, Object context) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, "{0}", Text(message)); }
+        public void Log(object message) { Log(LogType.Log, message); }
+        public void LogWarning(string tag, object message) { Log(LogType.Warning, tag + ": " + Text(message)); }
+        public void LogError(string tag, object message) { Log(LogType.Error, tag + ": " + Text(message)); }
+        public void LogFormat(LogType logType, string format, params object[] args) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, format, args); }
+        public void LogFormat(LogType logType, Object context, string format, params object[] args) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, format, args); }
+        public void LogException(Exception exception) { LogException(exception, null); }
+        public void LogException(Exception exception, Object context) { if (logEnabled) logHandler.LogException(exception, context); }
     }
 
     public static class Time

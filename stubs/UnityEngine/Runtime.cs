@@ -197,7 +197,7 @@ namespace UnityEngine
                 c.awoken = true;
                 CallLifecycle(c, "Awake");
             }
-            if (c is Behaviour b && b.selfEnabled && !c.enableCalled && !c.destroyed && c.owner.activeInHierarchy)
+            if ((c is Behaviour b ? b.selfEnabled : c is IEngineComponent) && !c.enableCalled && !c.destroyed && c.owner.activeInHierarchy)
             {
                 c.enableCalled = true;
                 CallLifecycle(c, "OnEnable");
@@ -318,7 +318,13 @@ namespace UnityEngine
 
         private static void CallLifecycle(Component c, string name)
         {
-            if (!(c is MonoBehaviour)) return;
+            if (!(c is MonoBehaviour))
+            {
+                // Engine components (animation, particles, audio) start and stop on enable and disable.
+                if (c is IEngineComponent ec && name == "OnEnable") ec.OnEnable();
+                else if (c is IEngineComponent ed && name == "OnDisable") ed.OnDisable();
+                return;
+            }
             MethodInfo m = FindMessage(c.GetType(), name, 0);
             if (m == null) return;
             object r = Call(c, m, null);
@@ -337,7 +343,7 @@ namespace UnityEngine
 
         internal static void Frame()
         {
-            // Start, then Update.
+            // Start, then Update, coroutines, scene loads, animation, LateUpdate, OnGUI, end of frame.
             foreach (Component c in components.ToArray())
             {
                 if (c.startQueued && !c.started && c is Behaviour b && b.isActiveAndEnabled && c.awoken)
@@ -362,8 +368,17 @@ namespace UnityEngine
             }
             foreach (Component c in snapshot)
             {
+                if (c is IEngineComponent e && !c.destroyed && c.owner != null && c.owner.activeInHierarchy) e.Tick();
+            }
+            foreach (Component c in snapshot)
+            {
                 if (c.started && c is MonoBehaviour b && b.isActiveAndEnabled) CallLifecycle(c, "LateUpdate");
             }
+            foreach (Component c in snapshot)
+            {
+                if (c.started && c is MonoBehaviour b && b.isActiveAndEnabled) CallLifecycle(c, "OnGUI");
+            }
+            GUI.EndFrame();
             StepCoroutines(true);
             ProcessDestroys();
         }
