@@ -5,6 +5,7 @@ using ZenvoRix;
 using DG.Tweening;
 using TypeReferences;
 using EasyEditor;
+using DRATEREX.Town.Core;
 
 /// <summary>
 /// Base for drop zones: filters dragged items, snaps accepted ones into place and sets their draw
@@ -140,6 +141,22 @@ public abstract class ActionArea : MonoBehaviour, IDPRaycastReceiverSortingProxy
 	protected SaveableObject		owner;
 
 	protected Dictionary<ItemDraggable, Sequence>	itemDraggableSequences = new Dictionary<ItemDraggable, Sequence>();
+
+	protected ObjectState			currentState = ObjectState.Active;
+
+	public ObjectState CurrentState
+	{
+		get { return currentState; }
+	}
+
+	/// <summary>
+	/// Set by areas whose items always sort absolutely inside them.
+	/// </summary>
+	protected bool sortAbsoluteInside
+	{
+		get { return IsItemsSortingAbsolute(); }
+		set { itemsSortingMode = value ? ActionAreaSortingMode.Absolute : itemsSortingMode; }
+	}
 
 
 	public SaveableObject Owner									// 0.2926
@@ -309,6 +326,21 @@ public abstract class ActionArea : MonoBehaviour, IDPRaycastReceiverSortingProxy
 	public virtual void ToggleArea(bool enabled)
 	{
 		areaCollider.enabled = enabled;
+		currentState = enabled ? ObjectState.Active : ObjectState.InActive;
+	}
+
+	/// <summary>
+	/// Only Active and Hidden take items; withChildren is for the areas that hold items.
+	/// </summary>
+	public virtual void ToggleArea(ObjectState state, bool withChildren = true)
+	{
+		currentState = state;
+		areaCollider.enabled = state == ObjectState.Active || state == ObjectState.Hidden;
+	}
+
+	protected static bool IsHidingState(ObjectState state)
+	{
+		return state == ObjectState.Hidden || state == ObjectState.InActiveAndHiding;
 	}
 
 	/// <summary>

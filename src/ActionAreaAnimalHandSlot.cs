@@ -11,6 +11,21 @@ public class ActionAreaAnimalHandSlot : ActionAreaAttachSlot
 	private AnimalHandSide	handSide;
 	#endregion
 
+	public AnimalHandSide HandSide
+	{
+		get { return handSide; }
+	}
+
+	/// <summary>
+	/// Lets go of the held item: it shrinks and looks for another place, not another hand.
+	/// </summary>
+	public void RedirectCurrentItem(ItemDraggable item)
+	{
+		InterruptAction(item);
+		ItemTweener.ScaleDownItemDraggable(item, null);
+		item.TryToAttach(false);
+	}
+
 	/// <summary>
 	/// Always free, so a new item is accepted and the current one is swapped out.
 	/// </summary>

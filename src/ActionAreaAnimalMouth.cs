@@ -202,7 +202,7 @@ public class ActionAreaAnimalMouth: ActionArea
         }
 
         // if we have all the hands attached, play the fall down to the floor
-        return previousItemDraggable.transform.DOMoveY(parentAnimal.transform.position.y - 0.1f, fallDownDuration).SetEase(Ease.OutBack);
+        return previousItemDraggable.transform.DOMoveY(parentAnimal.transform.position.y + parentAnimal.FallOnFloorPositionY, fallDownDuration).SetEase(Ease.OutBack);
     }
 
     void DoEatAction(ItemDraggable item)

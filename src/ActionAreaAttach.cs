@@ -6,6 +6,7 @@ using System.Linq;
 using System.Collections.Generic;
 using ZenvoRix;
 using Stores;
+using DRATEREX.Town.Core;
 /// <summary>
 /// Action area that keeps its acquired objects in a internal attach point after performing action.
 /// </summary>
@@ -139,6 +140,28 @@ public class ActionAreaAttach : ActionArea
         base.ToggleArea(enabled);
 
         possessedObjects.ForEach(obj => obj.ToggleObject(enabled));
+    }
+
+    /// <summary>
+    /// With withChildren the possessed objects take the state too: a hiding state hides them and
+    /// leaving one shows them again.
+    /// </summary>
+    public override void ToggleArea(ObjectState state, bool withChildren = true)
+    {
+        bool wasHiding = IsHidingState(currentState);
+        base.ToggleArea(state, withChildren);
+
+        if (withChildren)
+        {
+            foreach (SaveableObject obj in possessedObjects)
+            {
+                if (wasHiding || IsHidingState(state))
+                {
+                    obj.gameObject.SetActive(!IsHidingState(state));
+                }
+                obj.ToggleObject(state, true);
+            }
+        }
     }
 
     /// <summary>

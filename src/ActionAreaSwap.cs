@@ -171,7 +171,7 @@ public class ActionAreaSwap : ActionAreaAttachSlot
         }
         // Used when every hand slot is occupied, so the item drops to just below the animal's
         // pivot.
-        return previousItemDraggable.transform.DOMoveY(animal.transform.position.y - 0.1f, fallDownDuration).SetEase(Ease.InBack);
+        return previousItemDraggable.transform.DOMoveY(animal.transform.position.y + animal.FallOnFloorPositionY, fallDownDuration).SetEase(Ease.InBack);
     }
 
     /// <summary>

@@ -24,6 +24,12 @@ public class Animal : ItemDraggable
     /// </summary>
     private int lastDockPosition = int.MaxValue;
 
+    /// <summary>
+    /// How far below the animal the items it lets go of land; a seat that lifts it lowers this.
+    /// </summary>
+    private const float DefaultFallOnFloorPositionY = -0.1f;
+    private float fallOnFloorPositionY = DefaultFallOnFloorPositionY;
+
     #region Methods
 
     #region Getters
@@ -33,6 +39,9 @@ public class Animal : ItemDraggable
     public float HeightBottom { get { return heightBottom; } }
     public float HeightHead { get { return heightHead; } }
     public int LastDockPosition { get { return lastDockPosition; } set{ lastDockPosition = value; } }
+    public float FallOnFloorPositionY { get { return fallOnFloorPositionY; } }
+    public ActionAreaAnimalHandSlot LeftHandArea { get { return GetHandArea(AnimalHandSide.Left); } }
+    public ActionAreaAnimalHandSlot RightHandArea { get { return GetHandArea(AnimalHandSide.Right); } }
 
     #endregion
 
@@ -155,6 +164,32 @@ public class Animal : ItemDraggable
             // them on again.
             ToggleAttachAreas(false);
         }
+    }
+
+    public void SetFallOnFloorPositionY(float positionY)
+    {
+        fallOnFloorPositionY = positionY;
+    }
+
+    public void ResetFallOnFloorPosition()
+    {
+        fallOnFloorPositionY = DefaultFallOnFloorPositionY;
+    }
+
+    /// <summary>
+    /// The owned hand slot of that side, or null.
+    /// </summary>
+    private ActionAreaAnimalHandSlot GetHandArea(AnimalHandSide handSide)
+    {
+        foreach (var area in ownedAreas)
+        {
+            var handSlot = area as ActionAreaAnimalHandSlot;
+            if (handSlot != null && handSlot.HandSide == handSide)
+            {
+                return handSlot;
+            }
+        }
+        return null;
     }
 
     /// <summary>

@@ -141,4 +141,41 @@ public class AnimalPartsManager : ScriptableObject
     }
 
     #endregion
+
+    #region HAIR
+
+    [System.Serializable]
+    public struct AnimalHairColor
+    {
+        public AnimalHairColorType colorType;
+        public Color color;
+    }
+
+    [Header("Hair")]
+    [SerializeField] private List<AnimalHairData> hairs = new List<AnimalHairData>();
+    [SerializeField] private List<AnimalHairColor> hairColors = new List<AnimalHairColor>();
+
+    public static Color GetHairColor(AnimalHairColorType colorType)
+    {
+        return Instance.GetHairColorData(colorType);
+    }
+
+    /// <summary>
+    /// Null for a hair type without data, such as None.
+    /// </summary>
+    public AnimalHairData GetHairData(AnimalHairType hairType)
+    {
+        return hairs.Find(h => h.hairType == hairType);
+    }
+
+    /// <summary>
+    /// White when the colour is not listed.
+    /// </summary>
+    public Color GetHairColorData(AnimalHairColorType colorType)
+    {
+        int index = hairColors.FindIndex(c => c.colorType == colorType);
+        return index >= 0 ? hairColors[index].color : Color.white;
+    }
+
+    #endregion
 }

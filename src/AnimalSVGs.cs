@@ -32,6 +32,8 @@ public class AnimalSVGs : ScriptableObject
     
     [SerializeField] private bool isChild;
 
+    [SerializeField] private AnimalHairType defaultHairType;
+
     /// <summary>
     /// Applied to the glasses, hat and mouth attach points, only in play mode.
     /// </summary>
@@ -44,6 +46,11 @@ public class AnimalSVGs : ScriptableObject
     public AnimalType AnimalType
     {
         get { return animalType; }
+    }
+
+    public AnimalHairType DefaultHairType
+    {
+        get { return defaultHairType; }
     }
 
     public SVGAsset GetFace( AnimalFaceType faceType )

@@ -87,7 +87,7 @@ public class DoorMechanism : MonoBehaviour, IInitializeable
 		}
 	}
 
-	public void ToggleDoor()
+	public virtual void ToggleDoor()
 	{
 		if (!isAnimating)
 		{

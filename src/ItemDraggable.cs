@@ -3,6 +3,7 @@ using ZenvoRix;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using DRATEREX.Town.Core;
 
 public class ItemDraggable : ItemBase, ICameraBlocker
 {
@@ -270,6 +271,42 @@ public class ItemDraggable : ItemBase, ICameraBlocker
     }
 
     /// <summary>
+    /// Only an active item can be touched.
+    /// </summary>
+    public override void ToggleObject(ObjectState state, bool withChildren = false)
+    {
+        base.ToggleObject(state, withChildren);
+        ToggleInputCollider(state == ObjectState.Active);
+    }
+
+    public void ToggleInputCollider(bool enabled)
+    {
+        if (inputCollider != null)
+        {
+            inputCollider.enabled = enabled;
+        }
+    }
+
+    public bool IsWrapped()
+    {
+        return effectManager != null && effectManager.IsWrapped;
+    }
+
+    public Transform CachedTransform
+    {
+        get
+        {
+            if (cachedTransform == null)
+            {
+                cachedTransform = transform;
+            }
+            return cachedTransform;
+        }
+    }
+
+    private Transform cachedTransform;
+
+    /// <summary>
     /// Depth is 1 for an item with nothing stacked on it, otherwise one more than the deepest item
     /// stacked on it. Example: a plate holding a bun holding cheese gives 3.
     /// </summary>
@@ -526,6 +563,15 @@ public class ItemDraggable : ItemBase, ICameraBlocker
     /// </summary>
     public virtual void TryToAttach(bool isTriggerAnimalHand = true)
     {
+        TryToAttach(isTriggerAnimalHand ? new List<Type>() : new List<Type> { typeof(ActionAreaAnimalHandSlot) });
+    }
+
+    /// <summary>
+    /// The same search, skipping the areas whose type is listed; an item that finds no area falls
+    /// down onto fallDownPosition when one is given.
+    /// </summary>
+    public void TryToAttach(List<Type> ignoredAreaTypes, Vector2? fallDownPosition = null)
+    {
         List<ActionArea> hitActionAreas;
         List<RaycastHit2D> hits;
 
@@ -555,7 +601,7 @@ public class ItemDraggable : ItemBase, ICameraBlocker
                     continue;
                 }
 
-                if (!isTriggerAnimalHand && hitActionAreas[i] is ActionAreaAnimalHandSlot)
+                if (ignoredAreaTypes.Contains(hitActionAreas[i].GetType()))
                 {
                     continue;
                 }
@@ -585,7 +631,7 @@ public class ItemDraggable : ItemBase, ICameraBlocker
                         continue;
                     }
 
-                    if (!isTriggerAnimalHand && hitActionAreas[i] is ActionAreaAnimalHandSlot)
+                    if (ignoredAreaTypes.Contains(hitActionAreas[i].GetType()))
                     {
                         continue;
                     }
@@ -602,7 +648,7 @@ public class ItemDraggable : ItemBase, ICameraBlocker
 
         if (!hasTriggeredAreasAbove)
         {
-            FallDown();
+            FallDown(fallDownPosition);
         }
     }
 

@@ -1,5 +1,6 @@
 using ZenvoRix;
 using UnityEngine;
+using DRATEREX.Town.Core;
 
 /// <summary>
 /// Drives cooking tint, steam, dripping, sparkle and drag effects for one item, all positioned
@@ -126,7 +127,27 @@ public class ItemDraggableVisualEffects : MonoBehaviour {
 		if(steamEffect != null) {
 			steamEffect.Stop();
 		}
+		WrapItem(WrapEffectType.None);
 	}
+
+	#region Wrapping
+	[SerializeField]
+	private GameObject takeAwayBox;
+
+	private WrapEffectType wrapEffectType = WrapEffectType.None;
+
+	public bool IsWrapped { get { return wrapEffectType != WrapEffectType.None; } }
+
+	/// <summary>
+	/// Shows the wrapping over the item; None unwraps it.
+	/// </summary>
+	public void WrapItem(WrapEffectType type) {
+		wrapEffectType = type;
+		if (takeAwayBox != null) {
+			takeAwayBox.SetActive(type == WrapEffectType.TakeAwayBox);
+		}
+	}
+	#endregion
 
 	#region Cooking
 	public bool IsCooking { get { return isCooking; } }

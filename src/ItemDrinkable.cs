@@ -29,6 +29,7 @@ public class ItemDrinkable : ItemDraggable
     public bool IsConsumable => isConsumable;
     public Color LiquidColor => liquidColor;
     public bool IsEmpty => isEmpty;
+    public DRATEREX.Town.Core.DrinkSpecialEffectType EffectType { get; set; }
     #endregion
 
     #region Public methods

@@ -39,7 +39,7 @@ public class LightController : MonoBehaviour
         TryKillTweener(); 
     }
     
-    public void Dark(float amount)
+    public void Dark(float amount = 0)
     {
         Initialize();
         svgRenderer.enabled = true;
@@ -55,7 +55,7 @@ public class LightController : MonoBehaviour
         currentTweener = DOTween.ToAlpha(() => GetColor(), d => SetColor(d), targetAlpha, duration);
     }
 
-    public void Light(float amount)
+    public void Light(float amount = 0)
     {
         Initialize();
         // With the default step of 0.1 the target is clamped at 0, which marks the overlay to be

@@ -22,6 +22,8 @@ public class LinkerGameGlobalManager : MonoBehaviour
     }
 
     public static Games GameName = Games.Street;
+    public static int MainSceneId = (int)Games.Street + (int)StreetScenes.HOUSE_1;
+    public static RuntimePlatform TargetPlatform { get { return Application.platform; } }
 
     private static void CreateInstance()
     {
@@ -75,8 +77,9 @@ public class LinkerGameGlobalManager : MonoBehaviour
         if (localSceneManager != null)
         {
             // Saving comes before cleaning, so the pooled items are still in the tree when it is
-            // written. Unlike pause and quit, this path also saves in sandbox mode.
-            localSceneManager.SaveSceneData();
+            // written. As on pause and quit, sandbox mode saves nothing.
+            if (!localSceneManager.SandBoxMode)
+                localSceneManager.SaveSceneData();
             localSceneManager.CleanDynamicItems();
         }
     }

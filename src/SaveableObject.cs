@@ -3,6 +3,7 @@ using UnityEngine;
 using DRATEREX.Signal;
 using EasyEditor;
 using ZenvoRix;
+using DRATEREX.Town.Core;
 
 public abstract class SaveableObject : MonoBehaviour, IDPRaycastReceiverSortingProxy, ISortingProxy, IInitializeable {
     [SerializeField] protected SortedRendererController sortedRendererController;
@@ -40,6 +41,15 @@ public abstract class SaveableObject : MonoBehaviour, IDPRaycastReceiverSortingP
     public virtual void ToggleObject(bool enabled) {
         ownedAreas.ForEach(delegate(ActionArea area) {
             area.ToggleArea(enabled);
+        });
+    }
+
+    /// <summary>
+    /// The owned areas take the state; withChildren passes it on to what they hold.
+    /// </summary>
+    public virtual void ToggleObject(ObjectState state, bool withChildren = false) {
+        ownedAreas.ForEach(delegate(ActionArea area) {
+            area.ToggleArea(state, withChildren);
         });
     }
     

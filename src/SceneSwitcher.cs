@@ -23,19 +23,19 @@ public class SceneSwitcher : MonoBehaviour
             case StreetScenes.Start:
                 TownLoader.LoadStartScene();
                 break;
-            case StreetScenes.House1:
+            case StreetScenes.HOUSE_1:
                 TownLoader.LoadSceneWithId(10100);
                 break;
-            case StreetScenes.Supermarket:
+            case StreetScenes.SUPERMARKET:
                 TownLoader.LoadSceneWithId(10400);
                 break;
-            case StreetScenes.Street1:
+            case StreetScenes.STREET:
                 TownLoader.LoadSceneWithId(10700);
                 break;
-            case StreetScenes.Park:
+            case StreetScenes.PARK:
                 TownLoader.LoadSceneWithId(10600);
                 break;
-            case StreetScenes.Restaurant:
+            case StreetScenes.CAFE:
                 TownLoader.LoadSceneWithId(10300);
                 break;
             default:

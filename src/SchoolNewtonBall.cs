@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRATEREX.Town.Core;
+using SVGImporter;
 
 public class SchoolNewtonBall : MonoBehaviour
 {
@@ -26,13 +26,13 @@ public class SchoolNewtonBall : MonoBehaviour
 
     public void PlayNewtonBall()
     {
-        NewtonBallAnimator.wrapMode = DRATEREX.Town.Core.WrapMode.LOOP;
+        NewtonBallAnimator.wrapMode = StreetSVGAnimator.WrapMode.LOOP;
         NewtonBallAnimator.Restart();
     }
 
     public void StopBall()
     {
-        NewtonBallAnimator.wrapMode = DRATEREX.Town.Core.WrapMode.ONCE;
+        NewtonBallAnimator.wrapMode = StreetSVGAnimator.WrapMode.ONCE;
         // Switched to play once so the current cycle finishes and the animation stops.
         NewtonBallAnimator.Play();
     }

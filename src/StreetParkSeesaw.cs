@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using DRATEREX.Town.Street;
 
 /// <summary>
 /// Seesaw with two seats; it rocks while both are taken and drops toward the occupied side

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using ZenvoRix;
 using UnityEngine;
+using DRATEREX.Town.Street;
 
 /// <summary>
 /// Slide: items slide down from the slot, then jump into a random point of the link area.

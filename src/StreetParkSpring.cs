@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using DRATEREX.Town.Street;
 
 public class StreetParkSpring : StreetParkPlayingDevice
 {

@@ -95,7 +95,7 @@ namespace IxlaZo
             {
                 if (_enabled)
                 {
-                    Console.WriteLine("EVDEZO --> " + logMessage);
+                    System.Console.WriteLine("EVDEZO --> " + logMessage);
                 }
             }
         }

@@ -115,6 +115,10 @@ namespace SVGImporter
             set { m_onFrameChange = value; }
         }
         
+        // The same events under the names that the Street code reads.
+        public OnCompleteEvent OnComplete { get { return m_onComplete; } }
+        public OnFrameChangeEvent OnFrameChange { get { return m_onFrameChange; } }
+
         public void Play()
         {
             // onPlay fires only when starting from stopped or paused, not on repeated calls.

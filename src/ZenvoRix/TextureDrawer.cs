@@ -319,7 +319,7 @@ namespace ZenvoRix {
             }
         }
 
-        public void OnRelease(int touchId, Vector2? texelPoint) {
+        public void OnRelease(int touchId, Vector2? texelPoint = null) {
             lastTexelPoints.Remove(touchId);
         }
 

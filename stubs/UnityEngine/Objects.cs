@@ -320,6 +320,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Runtime.InitSerializedDefaults(so, 0);
             so.name = "";
             Runtime.CallMessage(so, "Awake", null);
             Runtime.CallMessage(so, "OnEnable", null);

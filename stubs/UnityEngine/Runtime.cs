@@ -50,9 +50,13 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in gameObjects.Where(g => g.transform.parent == null).ToArray())
+            // Objects made in OnDestroy during the reset go too.
+            for (int pass = 0; pass < 10 && gameObjects.Any(g => !g.destroyed); pass++)
             {
-                if (!go.destroyed) DestroyNow(go);
+                foreach (GameObject go in gameObjects.Where(g => g.transform.parent == null && !g.destroyed).ToArray())
+                {
+                    if (!go.destroyed) DestroyNow(go);
+                }
             }
             gameObjects.Clear();
             components.Clear();
@@ -182,6 +186,7 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            InitSerializedDefaults(c, 0);
             c.owner = go;
             go.components.Add(c);
             components.Add(c);
@@ -344,6 +349,12 @@ namespace UnityEngine
         internal static void Frame()
         {
             // Start, then Update, coroutines, scene loads, animation, LateUpdate, OnGUI, end of frame.
+            // A coroutine waiting for a finished scene load resumes first, before the loaded
+            // objects' Start, as Unity resumes it when the load completes.
+            foreach (Coroutine co in coroutines.ToArray())
+            {
+                if (!co.done && co.waitingFor is AsyncOperation op && op.isDone && !co.owner.destroyed && co.owner.gameObject.activeInHierarchy) Advance(co);
+            }
             foreach (Component c in components.ToArray())
             {
                 if (c.startQueued && !c.started && c is Behaviour b && b.isActiveAndEnabled && c.awoken)
@@ -670,6 +681,30 @@ namespace UnityEngine
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             if (IsEngineType(f.DeclaringType)) return true;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+        }
+
+        /// <summary>As Unity's serializer: serialized strings, arrays, lists and serializable classes are never null.</summary>
+        internal static void InitSerializedDefaults(object obj, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = obj.GetType(); t != null && !IsEngineType(t) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(InstanceAll))
+                {
+                    if (!IsSerialized(f) || f.GetValue(obj) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false)
+                        && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        object v = Activator.CreateInstance(ft, true);
+                        InitSerializedDefaults(v, depth + 1);
+                        f.SetValue(obj, v);
+                    }
+                }
+            }
         }
 
         private static void CopyFields(object src, object dst, Dictionary<Object, Object> map)

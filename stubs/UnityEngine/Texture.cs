@@ -1,6 +1,7 @@
 // Stand-in for Unity's textures, materials and shaders. A Texture2D holds a real RGBA32 pixel
 // buffer, pinned for its life so that GetNativeTexturePtr can hand it to a native plug-in that
 // writes into it; the buffer is both the CPU copy and the "GPU" one, so Apply has nothing to upload.
+// The width and height (two ints) stand just before the pixels, for the plug-in to read.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +28,7 @@ namespace UnityEngine
     {
         [NonSerialized] private byte[] pixels;
         private int w, h;
+        private const int Header = 8;
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false) { }
@@ -42,7 +44,9 @@ namespace UnityEngine
         {
             w = Math.Max(1, width);
             h = Math.Max(1, height);
-            pixels = GC.AllocateArray<byte>(w * h * 4, pinned: true);
+            pixels = GC.AllocateArray<byte>(Header + w * h * 4, pinned: true);
+            BitConverter.TryWriteBytes(pixels.AsSpan(0, 4), w);
+            BitConverter.TryWriteBytes(pixels.AsSpan(4, 4), h);
         }
 
         private byte[] Pixels { get { if (pixels == null) Allocate(w, h); return pixels; } }
@@ -51,7 +55,7 @@ namespace UnityEngine
         public override int height { get { return h; } set { } }
         public TextureFormat format { get; private set; }
 
-        public override IntPtr GetNativeTexturePtr() { return Marshal.UnsafeAddrOfPinnedArrayElement(Pixels, 0); }
+        public override IntPtr GetNativeTexturePtr() { return Marshal.UnsafeAddrOfPinnedArrayElement(Pixels, Header); }
 
         private int Index(int x, int y)
         {
@@ -65,7 +69,7 @@ namespace UnityEngine
                 x = Mathf.Clamp(x, 0, w - 1);
                 y = Mathf.Clamp(y, 0, h - 1);
             }
-            return (y * w + x) * 4;
+            return Header + (y * w + x) * 4;
         }
 
         public Color32 GetPixel32(int x, int y) { int i = Index(x, y); byte[] p = Pixels; return new Color32(p[i], p[i + 1], p[i + 2], p[i + 3]); }
@@ -75,7 +79,7 @@ namespace UnityEngine
         {
             if (x < 0 || y < 0 || x >= w || y >= h) return;
             Color32 c = color;
-            int i = (y * w + x) * 4;
+            int i = Header + (y * w + x) * 4;
             byte[] p = Pixels;
             p[i] = c.r; p[i + 1] = c.g; p[i + 2] = c.b; p[i + 3] = c.a;
         }
@@ -104,12 +108,12 @@ namespace UnityEngine
         public void SetPixels32(Color32[] colors) { SetPixels(colors.Select(c => (Color)c).ToArray()); }
 
         /// <summary>A copy of the RGBA32 pixels, rows from the bottom up.</summary>
-        public byte[] GetRawTextureData() { return (byte[])Pixels.Clone(); }
+        public byte[] GetRawTextureData() { return Pixels.AsSpan(Header).ToArray(); }
 
         public void LoadRawTextureData(byte[] data)
         {
-            if (data == null || data.Length < Pixels.Length) throw new UnityException("LoadRawTextureData: not enough data provided (will result in overread).");
-            Buffer.BlockCopy(data, 0, Pixels, 0, Pixels.Length);
+            if (data == null || data.Length < Pixels.Length - Header) throw new UnityException("LoadRawTextureData: not enough data provided (will result in overread).");
+            Buffer.BlockCopy(data, 0, Pixels, Header, Pixels.Length - Header);
         }
 
         public void Apply() { }

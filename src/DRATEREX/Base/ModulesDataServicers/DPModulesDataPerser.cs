@@ -1,4 +1,4 @@
-using DRATEREX.Base.FullSerializer;
+using IxlaZo.FullSerializer;
 
 namespace DRATEREX.Base.ModulesDataServicers
 {

@@ -68,10 +68,10 @@ namespace DRATEREX.IAP.Base
             HuaweiIAP huaweiIAP = huaweiIAPGameObject.AddComponent<HuaweiIAP>();
             huaweiIAP.Initialize();
 
-            huaweiIAP.OnSDKInitializeSuccess += HuaweiIAP_OnSDKInitializeSuccess;
+            huaweiIAP.OnSDKInitialized += HuaweiIAP_OnSDKInitializeSuccess;
             huaweiIAP.OnSDKInitializeFailed += HuaweiIAP_OnSDKInitializeFailed;
-            huaweiIAP.OnPaymentSuccess += HuaweiIAP_OnPaymentSuccess;
-            huaweiIAP.OnPaymentFailed += HuaweiIAP_OnPaymentFailed;
+            huaweiIAP.OnPurchaseSuccess += HuaweiIAP_OnPaymentSuccess;
+            huaweiIAP.OnPurchaseFailed += HuaweiIAP_OnPaymentFailed;
         }
 
         void InitializeJavaPlugin()

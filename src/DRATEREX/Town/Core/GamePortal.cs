@@ -2,7 +2,7 @@ using DRATEREX.Town.Core;
 using UnityEngine;
 using DG.Tweening;
 using ZenvoRix;
-using DPParentsLock;
+using DRATEREX.DPParentsLock;
 using UnityEngine.Events;
 
 namespace DRATEREX.Town.Core

@@ -3,6 +3,7 @@ using DRATEREX.Town.Core;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {
@@ -25,7 +26,7 @@ namespace DRATEREX.Town.Street
 
     private Tweener tweenerMoney;
 
-    protected override void OnDestroy()
+    public override void OnDestroy()
     {
       base.OnDestroy();
       if (tweenerMoney != null)

@@ -3,6 +3,7 @@ using DRATEREX.Town.Core;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {
@@ -36,7 +37,7 @@ namespace DRATEREX.Town.Street
     /// <summary>
     /// Kills every running belt tween so none runs after the area is gone.
     /// </summary>
-    protected override void OnDestroy()
+    public override void OnDestroy()
     {
       base.OnDestroy();
       foreach (Tweener tweener in listTweener)

@@ -37,7 +37,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        public override bool TriggerAction(DRATEREX.Town.Core.ItemDraggable item, bool useTween = true,
+        public override bool TriggerAction(ItemDraggable item, bool useTween = true,
             Vector2? desiredPosition = null)
         {
             /* No wearable changes for wrapped items */

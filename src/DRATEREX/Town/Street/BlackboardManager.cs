@@ -210,12 +210,15 @@ namespace DRATEREX.Town.Street
             {
                 txtDrawer.SetUpStamp(currentPainter.stamp);
                 currentBlackboardItemTyp = currentPainter.ItemType;
-                // With alpha 0.1 or less, only the stamp and item type change; the previous
-                // drawing type and colour stay.
+                // With alpha 0.1 or less (the eraser), the original is brought back.
                 if (currentPainter.color.a > 0.1f)
                 {
                     txtDrawer.DrawingType = DrawingType.DrawOver;
                     txtDrawer.UseCustomColor(true, currentPainter.color);
+                }
+                else
+                {
+                    txtDrawer.DrawingType = DrawingType.Restore;
                 }
             }
             else

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DRATEREX.Town.Core;
 using UnityEngine;
+using SVGImporter;
 
 
 namespace DRATEREX.Town.Street

@@ -34,7 +34,7 @@ namespace DRATEREX.Town.Street
         private bool isTweening;
         private Tweener openCloseTweener;
 
-        protected override void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
 

@@ -34,7 +34,7 @@ namespace DRATEREX.Town.Street
 
         private Tweener shakeTweener;
 
-        protected override void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
 

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using DRATEREX.Town.Core;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

@@ -5,12 +5,12 @@ using DG.Tweening;
 
 namespace DRATEREX.Town.Street
 {
-    public class StreetHouse1WashingMachine : Core.SaveableObjectStatic
+    public class StreetHouse1WashingMachine : SaveableObjectStatic
     {
         [SerializeField]
         Transform washingMachineTransform;
         [SerializeField]
-        Core.ActionAreaAttach washArea;
+        ActionAreaAttach washArea;
         [SerializeField]
         DoorMechanism doorMechanism;
         [SerializeField]
@@ -30,7 +30,7 @@ namespace DRATEREX.Town.Street
 
         Vector3 rotateAngle = new Vector3(0f, 0f, 0.5f);
 
-        public override void ApplySaveData(Core.SaveData data)
+        public override void ApplySaveData(SaveData data)
         {
             var saveData = (StreetHouse1WashingMachineData)data;
 
@@ -46,7 +46,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        public override Core.SaveData GetSaveData()
+        public override SaveData GetSaveData()
         {
             var data = new StreetHouse1WashingMachineData(base.GetSaveData());
 
@@ -56,7 +56,7 @@ namespace DRATEREX.Town.Street
             return data;
         }
 
-        protected override void OnItemAttachedToOwnedArea(Core.ActionAreaAttach area, Core.ItemDraggable item)
+        protected override void OnItemAttachedToOwnedArea(ActionAreaAttach area, ItemDraggable item)
         {
             base.OnItemAttachedToOwnedArea(area, item);
 
@@ -77,7 +77,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        protected override void OnItemInPositionInOwnedArea(Core.ActionAreaAttach area, Core.ItemDraggable item)
+        protected override void OnItemInPositionInOwnedArea(ActionAreaAttach area, ItemDraggable item)
         {
             base.OnItemInPositionInOwnedArea(area, item);
 
@@ -121,7 +121,7 @@ namespace DRATEREX.Town.Street
                 // Items come out last in, first out. The item is interrupted, moved under the
                 // finger and handed the touch so the same drag carries on with the item instead of
                 // the machine.
-                var item = (Core.ItemDraggable)this.washArea.PossessedObjects[this.washArea.PossessedObjects.Count - 1];
+                var item = (ItemDraggable)this.washArea.PossessedObjects[this.washArea.PossessedObjects.Count - 1];
 
                 this.washArea.InterruptAction(item);
                 item.transform.position = hit.worldPosition;
@@ -157,16 +157,16 @@ namespace DRATEREX.Town.Street
         {
             // Every item in the drum gets a 5 second drip time, replacing any shorter or longer
             // time it had, so each comes out wet after a wash.
-            foreach (Core.SaveableObject item in this.washArea.PossessedObjects)
+            foreach (SaveableObject item in this.washArea.PossessedObjects)
             {
-                AddWashedItem(((Core.ItemDraggable)item).UniqueDataID, 5f);
+                AddWashedItem(((ItemDraggable)item).UniqueDataID, 5f);
             }
             // Before the first click, closing the door still stores the drip times but plays no
             // sound and does not shake, so a door closed while applying save data or filling the
             // drum stays silent until the player has touched the machine.
             if (this.initialized)
             {
-                Core.LocalSceneManager.Instance.SoundPlayer.Play("WashingMachine", this.transform);
+                LocalSceneManager.Instance.SoundPlayer.Play("WashingMachine", this.transform);
                 isWashing = true;
                 switchOn.SetActive(true);
                 StartCoroutine(ShakingWashingMachine());
@@ -249,7 +249,7 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class StreetHouse1WorkingChair : Core.SaveableObjectStatic
+    public class StreetHouse1WorkingChair : SaveableObjectStatic
     {
         [SerializeField]
         Transform seatTransform;
@@ -297,7 +297,7 @@ namespace DRATEREX.Town.Street
             this.seatTweener = seatTransform.DOLocalMoveY(yPosition, duration);
             this.seatTweener.SetEase(DG.Tweening.Ease.InOutQuad);
 
-            Core.LocalSceneManager.Instance.SoundPlayer.Play("OfficeChair", this.transform);
+            LocalSceneManager.Instance.SoundPlayer.Play("OfficeChair", this.transform);
         }
     }
 
@@ -305,12 +305,12 @@ namespace DRATEREX.Town.Street
     {
         public void MoveToPreviousFloorLevel()
         {
-            Core.LocalSceneManager.Instance.CameraController.MoveToPreviousFloorLevel();
+            LocalSceneManager.Instance.CameraController.MoveToPreviousFloorLevel();
         }
 
         public void MoveToNextFloorLevel()
         {
-            Core.LocalSceneManager.Instance.CameraController.MoveToNextFloorLevel();
+            LocalSceneManager.Instance.CameraController.MoveToNextFloorLevel();
         }
     }
 
@@ -332,7 +332,7 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaAttachEventSlot : Core.ActionAreaAttachSlot
+    public class ActionAreaAttachEventSlot : ActionAreaAttachSlot
     {
         [SerializeField]
         protected ItemDraggableEvent PositionItemPlay;
@@ -346,7 +346,7 @@ namespace DRATEREX.Town.Street
         [SerializeField]
         private bool invokeWhenUseTween;
 
-        protected override void PositionItem(Core.ItemDraggable itemDraggable, bool useTween, Vector2? desiredPosition = null)
+        protected override void PositionItem(ItemDraggable itemDraggable, bool useTween, Vector2? desiredPosition = null)
         {
             base.PositionItem(itemDraggable, useTween, desiredPosition);
             // With invokeWhenUseTween set, the event fires only for tweened placement; instant
@@ -358,20 +358,20 @@ namespace DRATEREX.Town.Street
             this.PositionItemPlay.Invoke(itemDraggable);
         }
 
-        protected override void OnItemPositioned(Core.ItemDraggable itemDraggable)
+        protected override void OnItemPositioned(ItemDraggable itemDraggable)
         {
             base.OnItemPositioned(itemDraggable);
             this.OnItemPositionedPlay.Invoke(itemDraggable);
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
             this.OnActionInterruptedPlay.Invoke(itemDraggable);
         }
     }
 
-    public class ActionAreaAttachSlotOneTimeUse : Core.ActionAreaAttachSlot
+    public class ActionAreaAttachSlotOneTimeUse : ActionAreaAttachSlot
     {
         public override void Initialize()
         {
@@ -383,39 +383,39 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaBath : Core.ActionAreaAttach
+    public class ActionAreaBath : ActionAreaAttach
     {
         class SplashData
         {
-            public Core.ItemDraggable item;
+            public ItemDraggable item;
             public float time;
         }
 
         [SerializeField]
-        Core.StreetSVGAnimator openShowerCurtainAnimator;
+        SVGImporter.StreetSVGAnimator openShowerCurtainAnimator;
         [SerializeField]
-        Core.StreetSVGAnimator closeShowerCurtainAnimator;
+        SVGImporter.StreetSVGAnimator closeShowerCurtainAnimator;
         [SerializeField]
         BoxCollider2D openedShowerCurtainCollider;
         [SerializeField]
         BoxCollider2D closedShowerCurtainCollider;
         [SerializeField]
-        Core.EffectController waterSplashEffect;
+        EffectController waterSplashEffect;
         [SerializeField]
         StreetHouse1BathWater bathWater;
 
         List<SplashData> splashDataList = new List<SplashData>();
 
         [SerializeField]
-        Core.ActionAreaAttach bathTopArea;
+        ActionAreaAttach bathTopArea;
 
         public override void Initialize()
         {
             base.Initialize();
             // Removing first keeps the handler from being added twice if Initialize runs more than
             // once.
-            Core.LocalSceneManager.Instance.OnSceneInitialized -= OnInited;
-            Core.LocalSceneManager.Instance.OnSceneInitialized += OnInited;
+            LocalSceneManager.Instance.OnSceneInitialized -= OnInited;
+            LocalSceneManager.Instance.OnSceneInitialized += OnInited;
         }
 
         void OnInited()
@@ -427,7 +427,7 @@ namespace DRATEREX.Town.Street
 
         public void OnShowerCurtainOpenedClick()
         {
-            Core.LocalSceneManager.Instance.SoundPlayer.Play("ShowerCurtain", this.transform);
+            LocalSceneManager.Instance.SoundPlayer.Play("ShowerCurtain", this.transform);
             closeShowerCurtainAnimator.Restart();
             closeShowerCurtainAnimator.gameObject.SetActive(true);
             openShowerCurtainAnimator.gameObject.SetActive(false);
@@ -440,7 +440,7 @@ namespace DRATEREX.Town.Street
 
         public void OnShowerCurtainClosedClick()
         {
-            Core.LocalSceneManager.Instance.SoundPlayer.Play("ShowerCurtain", this.transform);
+            LocalSceneManager.Instance.SoundPlayer.Play("ShowerCurtain", this.transform);
             openShowerCurtainAnimator.Restart();
             openShowerCurtainAnimator.gameObject.SetActive(true);
             closeShowerCurtainAnimator.gameObject.SetActive(false);
@@ -465,13 +465,13 @@ namespace DRATEREX.Town.Street
             this.bathTopArea.ToggleArea(state, withChildren);
         }
 
-        protected override void PositionItem(Core.ItemDraggable itemDraggable, bool useTween, Vector2? desiredPosition = null)
+        protected override void PositionItem(ItemDraggable itemDraggable, bool useTween, Vector2? desiredPosition = null)
         {
             base.PositionItem(itemDraggable, useTween, desiredPosition);
 
             if (waterSplashEffect != null)
             {
-                var moveTime = Core.ItemTweener.GetMoveTime(itemDraggable.transform.position, this.transform.position);
+                var moveTime = ItemTweener.GetMoveTime(itemDraggable.transform.position, this.transform.position);
 
                 // Each drop stores its expected landing time. Invoke cannot pass an argument, so
                 // PlaySplashEffect takes the earliest pending entry, letting several items in
@@ -511,7 +511,7 @@ namespace DRATEREX.Town.Street
 
                 this.waterSplashEffect.Play();
 
-                Core.LocalSceneManager.Instance.SoundPlayer.Play("WaterSplash", waterSplashEffect.transform);
+                LocalSceneManager.Instance.SoundPlayer.Play("WaterSplash", waterSplashEffect.transform);
             }
         }
 
@@ -524,7 +524,7 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaBed : Core.ActionAreaAttachSlot
+    public class ActionAreaBed : ActionAreaAttachSlot
     {
         [SerializeField]
         SVGImporter.SVGFrameAnimator Pillow;
@@ -532,14 +532,14 @@ namespace DRATEREX.Town.Street
         [SerializeField]
         SVGImporter.SVGFrameAnimator Quilt;
 
-        protected override void OnItemPositioned(Core.ItemDraggable itemDraggable)
+        protected override void OnItemPositioned(ItemDraggable itemDraggable)
         {
             base.OnItemPositioned(itemDraggable);
 
             SetBedState(1);
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
 
@@ -562,9 +562,9 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaCancelSortGroup : Core.ActionAreaAttach
+    public class ActionAreaCancelSortGroup : ActionAreaAttach
     {
-        protected override void OnActionTriggered(Core.ItemDraggable itemDraggable)
+        protected override void OnActionTriggered(ItemDraggable itemDraggable)
         {
             base.OnActionTriggered(itemDraggable);
             // The item's sorting group is off while in this area so its parts sort against the
@@ -572,13 +572,13 @@ namespace DRATEREX.Town.Street
             ToggleItemSortingGroup(itemDraggable, false);
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
             ToggleItemSortingGroup(itemDraggable, true);
         }
 
-        void ToggleItemSortingGroup(Core.ItemDraggable itemDraggable, bool on)
+        void ToggleItemSortingGroup(ItemDraggable itemDraggable, bool on)
         {
             var sortingGroup = itemDraggable.GetComponent<UnityEngine.Rendering.SortingGroup>();
             if (sortingGroup != null)
@@ -588,38 +588,38 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaIroningBoard : Core.ActionAreaAttachSlot
+    public class ActionAreaIroningBoard : ActionAreaAttachSlot
     {
-        Core.ItemDraggable currentItem;
-        string IronName = Core.House1Items.Iron.ToString();
+        ItemDraggable currentItem;
+        string IronName = House1Items.Iron.ToString();
 
         public override void Initialize()
         {
             base.Initialize();
-            this.IronName = Core.House1Items.Iron.ToString();
+            this.IronName = House1Items.Iron.ToString();
         }
 
-        protected override void OnItemPositioned(Core.ItemDraggable itemDraggable)
+        protected override void OnItemPositioned(ItemDraggable itemDraggable)
         {
             base.OnItemPositioned(itemDraggable);
             this.currentItem = itemDraggable;
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
             this.currentItem = null;
         }
 
-        public override void OnItemHovering(Core.ItemDraggable item)
+        public override void OnItemHovering(ItemDraggable item)
         {
             // Hovering is only allowed by CanItemTriggerHooverArea when an item lies on the board,
             // so currentItem is set here.
             this.currentItem.EffectManager.StartSteamingEffect(3f);
 
-            if (!Core.LocalSceneManager.Instance.SoundPlayer.IsSoundPlaying("IroningTool"))
+            if (!LocalSceneManager.Instance.SoundPlayer.IsSoundPlaying("IroningTool"))
             {
-                Core.LocalSceneManager.Instance.SoundPlayer.Play("IroningTool", this.transform);
+                LocalSceneManager.Instance.SoundPlayer.Play("IroningTool", this.transform);
             }
 
             // Each hover frame pushes the stop back by 0.2 seconds, so the sound keeps playing
@@ -628,21 +628,21 @@ namespace DRATEREX.Town.Street
             Invoke("StopPlayIroningSound", 0.2f);
         }
 
-        public override bool CanItemTriggerHooverArea(Core.ItemDraggable item)
+        public override bool CanItemTriggerHooverArea(ItemDraggable item)
         {
-            return this.currentItem != null && Core.ItemTypeHelper.GetItemName(item.ItemId) == this.IronName;
+            return this.currentItem != null && ItemTypeHelper.GetItemName(item.ItemId) == this.IronName;
         }
 
         void StopPlayIroningSound()
         {
-            Core.LocalSceneManager.Instance.SoundPlayer.Stop("IroningTool", 0.2f);
+            LocalSceneManager.Instance.SoundPlayer.Stop("IroningTool", 0.2f);
         }
     }
 
-    public class ActionAreaSink : Core.ActionAreaAttachSlot
+    public class ActionAreaSink : ActionAreaAttachSlot
     {
         [SerializeField]
-        Core.EffectController water;
+        EffectController water;
         [SerializeField]
         SVGImporter.SVGFrameAnimator waterSwitch;
         [SerializeField]
@@ -651,7 +651,7 @@ namespace DRATEREX.Town.Street
         bool isFaucetOn;
         int waterSoundID = -1;
 
-        public override void OnItemHovering(Core.ItemDraggable itemDraggable)
+        public override void OnItemHovering(ItemDraggable itemDraggable)
         {
             base.OnItemHovering(itemDraggable);
             if (isFaucetOn)
@@ -660,7 +660,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        protected override void OnItemPositioned(Core.ItemDraggable itemDraggable)
+        protected override void OnItemPositioned(ItemDraggable itemDraggable)
         {
             base.OnItemPositioned(itemDraggable);
 
@@ -671,7 +671,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
         }
@@ -683,13 +683,13 @@ namespace DRATEREX.Town.Street
             if (this.isFaucetOn)
             {
                 this.water.Play();
-                this.waterSoundID = Core.LocalSceneManager.Instance.SoundPlayer.Play("Tap", this.transform);
+                this.waterSoundID = LocalSceneManager.Instance.SoundPlayer.Play("Tap", this.transform);
 
                 // Turning the tap on fills a cup already sitting in the sink; while it stays on,
                 // OnItemHovering fills cups held under it.
                 if (this.possessedObjects.Count > 0)
                 {
-                    var item = (Core.ItemDraggable)this.possessedObjects[0];
+                    var item = (ItemDraggable)this.possessedObjects[0];
                     FillItem(item);
                 }
             }
@@ -700,7 +700,7 @@ namespace DRATEREX.Town.Street
                 // -1 means no tap sound is being tracked, so stopping is skipped.
                 if(this.waterSoundID != -1)
                 {
-                    Core.LocalSceneManager.Instance.SoundPlayer.Stop(this.waterSoundID, 0.5f);
+                    LocalSceneManager.Instance.SoundPlayer.Stop(this.waterSoundID, 0.5f);
                     this.waterSoundID = -1;
                 }
             }
@@ -711,12 +711,12 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        void FillItem(Core.ItemDraggable item)
+        void FillItem(ItemDraggable item)
         {
             // Wrapped drinks are never filled.
-            if (item is Core.ItemDrinkable == true && item.IsWrapped() == false)
+            if (item is ItemDrinkable == true && item.IsWrapped() == false)
             {
-                var args = item.GetComponent<Core.ItemDrinkable>();
+                var args = item.GetComponent<ItemDrinkable>();
                 if (args != null)
                 {
                     args.Fill(this.liquidColor);
@@ -725,7 +725,7 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaToiletPaperBox : Core.ActionAreaAttach
+    public class ActionAreaToiletPaperBox : ActionAreaAttach
     {
         [SerializeField]
         GameObject linkedPaper;
@@ -736,7 +736,7 @@ namespace DRATEREX.Town.Street
             this.linkedPaper.SetActive(false);
         }
 
-        protected override void OnItemPositioned(Core.ItemDraggable itemDraggable)
+        protected override void OnItemPositioned(ItemDraggable itemDraggable)
         {
             base.OnItemPositioned(itemDraggable);
 
@@ -746,7 +746,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
 
@@ -757,11 +757,11 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        Core.ItemDraggable GetPaper()
+        ItemDraggable GetPaper()
         {
             if (this.possessedObjects.Count > 0)
             {
-                return (Core.ItemDraggable)this.possessedObjects[0];
+                return (ItemDraggable)this.possessedObjects[0];
             }
             return null;
         }
@@ -780,19 +780,19 @@ namespace DRATEREX.Town.Street
         }
     }
 
-    public class ActionAreaWrapItem : Core.ActionAreaAttach
+    public class ActionAreaWrapItem : ActionAreaAttach
     {
         [SerializeField]
-        protected Core.EffectController OnWrapItemParticle;
+        protected EffectController OnWrapItemParticle;
         [SerializeField]
-        protected Core.ActionAreaAttach targetArea;
+        protected ActionAreaAttach targetArea;
         [SerializeField]
         protected Collider2D areaDestination;
 
-        protected override void OnItemPositioned(Core.ItemDraggable itemDraggable)
+        protected override void OnItemPositioned(ItemDraggable itemDraggable)
         {
             itemDraggable.EffectManager.WrapItem(Core.WrapEffectType.TakeAwayBox);
-            Core.LocalSceneManager.Instance.SoundPlayer.Play("TakeAway");
+            LocalSceneManager.Instance.SoundPlayer.Play("TakeAway");
 
             // The wrapped item jumps once, 0.6 high in 0.5 seconds, to a random point inside
             // areaDestination's bounds, then is released from this area and forced into
@@ -805,7 +805,7 @@ namespace DRATEREX.Town.Street
             // Input is off during the jump so the item cannot be grabbed in flight;
             // TryAttackItemToBoard turns it back on.
             itemDraggable.ToggleInputCollider(false);
-            Core.ItemSoundManager.Instance.PlayGeneralWrapping(this.transform);
+            ItemSoundManager.Instance.PlayGeneralWrapping(this.transform);
 
             if(this.OnWrapItemParticle)
             {
@@ -822,7 +822,7 @@ namespace DRATEREX.Town.Street
             return new Vector3(Random.Range(destMin.x, destMax.x), Random.Range(destMin.y, destMax.y), 0);
         }
 
-        bool CanItemBeWrapped(Core.ItemDraggable item)
+        bool CanItemBeWrapped(ItemDraggable item)
         {
             bool isSizeFiltered = !this.IsFilteredBySize() || this.IsItemSizeAccepted(item.Size);
             bool isTypeFiltered = !this.IsFilteredByItemType() || this.IsItemTypeAccepted(item);
@@ -833,7 +833,7 @@ namespace DRATEREX.Town.Street
             return isSizeFiltered && isTypeFiltered || isIdFiltered;
         }
 
-        void TryAttackItemToBoard(Core.ItemDraggable item)
+        void TryAttackItemToBoard(ItemDraggable item)
         {
             this.OnActionInterrupted(item);
             this.targetArea.ForceTriggerAction(item);
@@ -842,14 +842,14 @@ namespace DRATEREX.Town.Street
 
     }
 
-    public class StreetRestaurantPianoSeat : Core.ActionAreaAttachSlot, Core.IInstrument
+    public class StreetRestaurantPianoSeat : ActionAreaAttachSlot, Core.IInstrument
     {
         [SerializeField]
-        Core.EffectController particles;
+        EffectController particles;
         [SerializeField]
         Core.InstrumentType instrumentType;
 
-        protected override void OnActionTriggered(Core.ItemDraggable itemDraggable)
+        protected override void OnActionTriggered(ItemDraggable itemDraggable)
         {
             base.OnActionTriggered(itemDraggable);
             this.particles.Play();
@@ -858,24 +858,24 @@ namespace DRATEREX.Town.Street
 
             // This is a direct cast, so an item that is not an Animal throws here; the null check
             // below only covers a null item.
-            var animal = (Core.Animal)itemDraggable;
+            var animal = (Animal)itemDraggable;
             if (animal != null)
             {
-                animal.AnimalVisual.SetFace(Core.AnimalFaceType.Happy, 0f);
+                animal.AnimalVisual.SetFace(AnimalFaceType.Happy, 0f);
             }
         }
 
-        protected override void OnActionInterrupted(Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
             this.particles.Stop();
 
             Core.InstrumentMusicPlayer.Instance.RemoveInstrument(this);
 
-            var animal = (Core.Animal)itemDraggable;
+            var animal = (Animal)itemDraggable;
             if (animal != null)
             {
-                animal.AnimalVisual.SetFace(Core.AnimalFaceType.Normal, 0f);
+                animal.AnimalVisual.SetFace(AnimalFaceType.Normal, 0f);
             }
         }
 
@@ -896,7 +896,7 @@ namespace DRATEREX.Town.Street
             base.PlayJumpSound();
 
             // The baby duck plays its own sound on top of the sound from StreetParkDuck.
-            Core.LocalSceneManager.Instance.SoundPlayer.Play("DuckBaby", this.transform);
+            LocalSceneManager.Instance.SoundPlayer.Play("DuckBaby", this.transform);
         }
     }
 }

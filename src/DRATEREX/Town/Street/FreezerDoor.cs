@@ -1,5 +1,6 @@
 using UnityEngine;
 using DRATEREX.Town.Core;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

@@ -100,13 +100,15 @@ namespace DRATEREX.Town.Street
         public ItemFlower GetFlowerItem(ItemFlower mItemFlower, PlantTypeEnum mSeedType)
         {
             // The flower type is a direct cast of the plant type, so both enums must keep matching
-            // values.
+            // values. The harvest frees the place its seed took.
+            currentFlowerCount = Mathf.Max(0, currentFlowerCount - 1);
             mItemFlower.SetFlowerType((FlowerTypeEnum) mSeedType);
             return mItemFlower;
         }
 
         public ItemConsumable GetVeggie(ItemConsumable mItemVeggie, PlantTypeEnum mSeedType)
         {
+            currentVeggieCount = Mathf.Max(0, currentVeggieCount - 1);
             switch (mSeedType)
             {
                 case PlantTypeEnum.Plant01:
@@ -141,6 +143,8 @@ namespace DRATEREX.Town.Street
                     var mPlantSeedType = PlantSeedTypeEnum.FlowerSeed;
                     var mSeedType = PlantTypeEnum.Plant01;
                     GetPlantType(mPlantSaveData.haveSeeds[i].plantId, ref mPlantSeedType, ref mSeedType);
+                    // A restored plant takes its place in the seed limit again.
+                    CanSeed(mPlantSeedType);
                     plantSlotArray[i].SetSlotState((PlantSlotStateEnum) plantData.plantState, mPlantSeedType,
                         mSeedType);
                 }

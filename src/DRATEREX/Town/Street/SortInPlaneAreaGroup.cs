@@ -22,7 +22,7 @@ namespace DRATEREX.Town.Street
         /// <summary>
         /// Only defers to the base class.
         /// </summary>
-        protected override void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
         }

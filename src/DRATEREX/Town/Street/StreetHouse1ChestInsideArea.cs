@@ -24,7 +24,7 @@ namespace DRATEREX.Town.Street
             itemDraggable.gameObject.SetActive(currentState == ObjectState.Active);
         }
 
-        public override void SortInArea(ISortingProxy sortingProxy, Vector2 position)
+        protected override void SortInArea(ISortingProxy sortingProxy, Vector2 position)
         {
             base.SortInArea(sortingProxy, position);
             int layer = sortingProxy.GetSortingLayerValue();

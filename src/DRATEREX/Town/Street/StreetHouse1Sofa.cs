@@ -1,6 +1,7 @@
 using DRATEREX.Town.Core;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

@@ -1,5 +1,6 @@
 using DRATEREX.Town.Core;
 using UnityEngine;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

@@ -11,7 +11,7 @@ namespace DRATEREX.Town.Street
         [SerializeField] private SVGImporter.SVGRenderer toiletFront;
         [SerializeField] private SVGImporter.SVGRenderer toiletDoor;
 
-        public void ToggleDoor()
+        public override void ToggleDoor()
         {
             base.ToggleDoor();
             if (!isOpen)

@@ -2,6 +2,7 @@ using DG.Tweening;
 using DRATEREX.Town.Core;
 using ZenvoRix;
 using UnityEngine;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {
@@ -26,7 +27,7 @@ namespace DRATEREX.Town.Street
 			}
 		}
 
-		protected override void OnDestroy()
+		public override void OnDestroy()
 		{
 			base.OnDestroy();
 			TryKillTween();

@@ -2,6 +2,7 @@ using DG.Tweening;
 using DRATEREX.Town.Core;
 using UnityEngine;
 using UnityEngine.Events;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

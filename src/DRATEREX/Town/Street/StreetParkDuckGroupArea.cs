@@ -41,7 +41,7 @@ namespace DRATEREX.Town.Street
                 SwimToRandomPosition();
             }
         }
-        protected override void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
             if (swimTween!=null&&swimTween.IsActive())

@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using DRATEREX.Town.Core;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

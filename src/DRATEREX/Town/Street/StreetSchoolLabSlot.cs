@@ -7,7 +7,7 @@ namespace DRATEREX.Town.Street
 	/// Slot under the lab table's mixer. It holds the colour and effect of the current mix and
 	/// pours them into an empty cup sitting in it.
 	/// </summary>
-	public class StreetSchoolLabSlot : DRATEREX.Town.Core.ActionAreaAttachSlot
+	public class StreetSchoolLabSlot : ActionAreaAttachSlot
 	{
 		public StreetSchoolLabSlot() { }
 
@@ -33,7 +33,7 @@ namespace DRATEREX.Town.Street
 			drinkEffect = type;
 		}
 
-		protected override void OnActionTriggered(DRATEREX.Town.Core.ItemDraggable itemDraggable)
+		protected override void OnActionTriggered(ItemDraggable itemDraggable)
 		{
 			base.OnActionTriggered(itemDraggable);
 
@@ -42,14 +42,14 @@ namespace DRATEREX.Town.Street
 			ToggleItemSortingGroup(itemDraggable, false);
 		}
 
-		protected override void OnActionInterrupted(DRATEREX.Town.Core.ItemDraggable itemDraggable)
+		protected override void OnActionInterrupted(ItemDraggable itemDraggable)
 		{
 			base.OnActionInterrupted(itemDraggable);
 
 			ToggleItemSortingGroup(itemDraggable, true);
 		}
 
-		void ToggleItemSortingGroup(DRATEREX.Town.Core.ItemDraggable itemDraggable, bool on)
+		void ToggleItemSortingGroup(ItemDraggable itemDraggable, bool on)
 		{
 			var itemGroup = itemDraggable.GetComponent<SortingGroup>();
 			if (itemGroup != null)
@@ -58,14 +58,14 @@ namespace DRATEREX.Town.Street
 			}
 		}
 
-		bool IsEmptyCup(DRATEREX.Town.Core.ItemDraggable item)
+		bool IsEmptyCup(ItemDraggable item)
 		{
 			// A cup counts as empty only if it is an unwrapped ItemDrinkable whose IsEmpty is
 			// true.
-			return !item.IsWrapped() && item is DRATEREX.Town.Core.ItemDrinkable && (item as DRATEREX.Town.Core.ItemDrinkable).IsEmpty;
+			return !item.IsWrapped() && item is ItemDrinkable && (item as ItemDrinkable).IsEmpty;
 		}
 
-		public bool HasEmptyCup(out DRATEREX.Town.Core.ItemDraggable item)
+		public bool HasEmptyCup(out ItemDraggable item)
 		{
 			// Only the first possessed object is checked. If there is none, or it is not an empty
 			// cup, the out value stays null and the result is false.
@@ -73,7 +73,7 @@ namespace DRATEREX.Town.Street
 
 			if (possessedObjects.Count > 0)
 			{
-				var itemDraggable = possessedObjects[0] as DRATEREX.Town.Core.ItemDraggable;
+				var itemDraggable = possessedObjects[0] as ItemDraggable;
 
 				if (itemDraggable != null && IsEmptyCup(itemDraggable))
 				{
@@ -85,7 +85,7 @@ namespace DRATEREX.Town.Street
 
 		public void TryFillCup()
 		{
-			DRATEREX.Town.Core.ItemDraggable item;
+			ItemDraggable item;
 			if (HasEmptyCup(out item))
 			{
 				FillCup(item);
@@ -94,11 +94,11 @@ namespace DRATEREX.Town.Street
 			CreateBlot();
 		}
 
-		void FillCup(DRATEREX.Town.Core.ItemDraggable item)
+		void FillCup(ItemDraggable item)
 		{
-			DRATEREX.Town.Core.LocalSceneManager.Instance.SoundPlayer.Play("School_LiquidMachine");
+			LocalSceneManager.Instance.SoundPlayer.Play("School_LiquidMachine");
 
-			var cup = item as DRATEREX.Town.Core.ItemDrinkable;
+			var cup = item as ItemDrinkable;
 			cup.Consume();
 			// Consume runs first so the cup is cleared before it takes the mixed colour and
 			// effect.

@@ -227,7 +227,7 @@ namespace DRATEREX.Town.Street
         }
         void TryFillCup()
         {
-            DRATEREX.Town.Core.ItemDraggable itemDraggable;
+            ItemDraggable itemDraggable;
 
             if (slot.HasEmptyCup(out itemDraggable))
             {

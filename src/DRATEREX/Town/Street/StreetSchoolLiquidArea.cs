@@ -1,5 +1,6 @@
 using DRATEREX.Town.Core;
 using UnityEngine;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {
@@ -46,7 +47,7 @@ namespace DRATEREX.Town.Street
         public override bool CanItemTriggerHooverArea(ItemDraggable item)
         {
             // Only drinkables trigger hovering.
-            return item is DRATEREX.Town.Core.ItemDrinkable;
+            return item is ItemDrinkable;
         }
 
         public override bool CanItemTriggerArea(ItemDraggable item, bool ignoreActiveStatus)

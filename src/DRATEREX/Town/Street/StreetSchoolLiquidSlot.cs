@@ -8,7 +8,7 @@ namespace DRATEREX.Town.Street
 	/// Liquid machine slot. It fills an empty cup placed in it with the set colour and effect, and
 	/// a separate tap toggles the machine.
 	/// </summary>
-	public class StreetSchoolLiquidSlot : DRATEREX.Town.Core.ActionAreaAttachSlot
+	public class StreetSchoolLiquidSlot : ActionAreaAttachSlot
 	{
 		public System.Action OnCupFilled;
 
@@ -16,9 +16,9 @@ namespace DRATEREX.Town.Street
 		Color color = default(Color);
 
 		[SerializeField]
-		DRATEREX.Town.Core.EffectController liquidEffect;
+		EffectController liquidEffect;
 		[SerializeField]
-		DRATEREX.Town.Core.EffectController bubbleEffect;
+		EffectController bubbleEffect;
 
 		[SerializeField]
 		ZenvoRix.DPRaycastReceiver extraTap;
@@ -57,14 +57,14 @@ namespace DRATEREX.Town.Street
 			}
 		}
 
-		protected override void OnActionTriggered(DRATEREX.Town.Core.ItemDraggable itemDraggable)
+		protected override void OnActionTriggered(ItemDraggable itemDraggable)
 		{
 			base.OnActionTriggered(itemDraggable);
 
 			ToggleItemSortingGroup(itemDraggable, false);
 		}
 
-		protected override void OnItemPositioned(DRATEREX.Town.Core.ItemDraggable itemDraggable)
+		protected override void OnItemPositioned(ItemDraggable itemDraggable)
 		{
 			base.OnItemPositioned(itemDraggable);
 			if (canInteract && IsEmptyCup(itemDraggable))
@@ -74,7 +74,7 @@ namespace DRATEREX.Town.Street
 			}
 		}
 
-        protected override void OnActionInterrupted(DRATEREX.Town.Core.ItemDraggable itemDraggable)
+        protected override void OnActionInterrupted(ItemDraggable itemDraggable)
         {
             base.OnActionInterrupted(itemDraggable);
 
@@ -83,7 +83,7 @@ namespace DRATEREX.Town.Street
             StopMachine();
         }
         
-		void ToggleItemSortingGroup(DRATEREX.Town.Core.ItemDraggable itemDraggable, bool on)
+		void ToggleItemSortingGroup(ItemDraggable itemDraggable, bool on)
 		{
 			var itemGroup = itemDraggable.GetComponent<SortingGroup>();
 			if (itemGroup != null)
@@ -112,9 +112,9 @@ namespace DRATEREX.Town.Street
 			}
 		}
 
-		bool IsEmptyCup(DRATEREX.Town.Core.ItemDraggable item)
+		bool IsEmptyCup(ItemDraggable item)
 		{
-			return !item.IsWrapped() && item is DRATEREX.Town.Core.ItemDrinkable && (item as DRATEREX.Town.Core.ItemDrinkable).IsEmpty;
+			return !item.IsWrapped() && item is ItemDrinkable && (item as ItemDrinkable).IsEmpty;
 		}
 
 		void TurnOnMachine()
@@ -138,7 +138,7 @@ namespace DRATEREX.Town.Street
 			if (canInteract && possessedObjects.Count > 0)
 			{
 				// Only the first possessed object is considered.
-				var itemDraggable = possessedObjects[0] as DRATEREX.Town.Core.ItemDraggable;
+				var itemDraggable = possessedObjects[0] as ItemDraggable;
 
 				if (itemDraggable != null && IsEmptyCup(itemDraggable))
 				{
@@ -147,11 +147,11 @@ namespace DRATEREX.Town.Street
 			}
 		}
 
-		void FillCup(DRATEREX.Town.Core.ItemDraggable item)
+		void FillCup(ItemDraggable item)
 		{
-			DRATEREX.Town.Core.LocalSceneManager.Instance.SoundPlayer.Play("School_LiquidMachine");
+			LocalSceneManager.Instance.SoundPlayer.Play("School_LiquidMachine");
 
-			var cup = item as DRATEREX.Town.Core.ItemDrinkable;
+			var cup = item as ItemDrinkable;
 			cup.Consume();
 			cup.Fill(color, true);
 			cup.EffectType = DrinkEffectType;

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DRATEREX.Town.Core;
 using UnityEngine;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {
@@ -51,7 +52,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        protected override void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
 

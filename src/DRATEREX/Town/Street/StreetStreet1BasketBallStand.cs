@@ -1,6 +1,7 @@
 using DRATEREX.Town.Core;
 using System.Collections.Generic;
 using UnityEngine;
+using SVGImporter;
 
 namespace DRATEREX.Town.Street
 {

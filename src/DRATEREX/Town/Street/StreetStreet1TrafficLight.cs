@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace DRATEREX.Town.Street
 {
-  public class StreetStreet1TrafficLight : MonoBehaviour, DRATEREX.Town.Core.IInitializeable
+  public class StreetStreet1TrafficLight : MonoBehaviour, IInitializeable
   {
     public List<GameObject> lightList;
     /// <summary>

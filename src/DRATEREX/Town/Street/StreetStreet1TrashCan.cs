@@ -16,7 +16,7 @@ namespace DRATEREX.Town.Street
 
     private Tweener moveTweener;
 
-    protected override void OnDestroy()
+    public override void OnDestroy()
     {
       base.OnDestroy();
       if (moveTweener != null && moveTweener.IsPlaying())

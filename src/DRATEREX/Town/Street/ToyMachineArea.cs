@@ -48,7 +48,7 @@ namespace DRATEREX.Town.Street
             LocalSceneManager.Instance.OnSceneInitialized += ArrangCandy;
         }
 
-        protected override void OnDestroy()
+        public override void OnDestroy()
         {
             base.OnDestroy();
             if (sequence != null && sequence.IsPlaying())

@@ -7,6 +7,7 @@ namespace IxlaZo.Overlay.Data
 		/// </summary>
 		Consumable,
 		NonConsumable,
-		Subscription
+		Subscription,
+		Upgrade
 	}
 }

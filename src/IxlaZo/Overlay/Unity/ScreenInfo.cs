@@ -1,4 +1,5 @@
 using IxlaZo.Overlay.UI;
+using QuataRen;
 
 namespace IxlaZo.Overlay.Unity
 {

@@ -4,6 +4,7 @@ using IxlaZo.Overlay.UI;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
+using Color = UnityEngine.Color;
 
 namespace IxlaZo.Overlay.Unity
 {

@@ -14,8 +14,8 @@ namespace IxlaZo.Overlay.Unity
             // Kept across scene loads so the shop button persists between scenes.
             DontDestroyOnLoad(gameObject);
             
-            // Inactive children are skipped, so the OpenShopButton must be active when this runs.
-            ShopButton = GetComponentInChildren<OpenShopButton>();
+            // Inactive children are searched too: the view is still hidden when this runs.
+            ShopButton = GetComponentInChildren<OpenShopButton>(true);
             ShopButton.Initialize();
         }
 

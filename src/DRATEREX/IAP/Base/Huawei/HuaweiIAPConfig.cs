@@ -14,10 +14,10 @@ namespace DRATEREX.IAP.Base.Huawei
 
         public string MerchantName = "Example Merchant Ltd.";
         public string ServiceCatalog = "X5";
-        public string InitializeSuccessCallbackMethodName = "HWSDKInitializeSuccess";
+        public string InitializeSuccessCallbackMethodName = "HWSDKInitialized";
         public string InitializeFailedCallbackMethodName = "HWSDKInitializeFailed";
-        public string PaymentSuccessCallbackMethodName = "HWPaymentSuccess";
-        public string PaymentFailedCallbackMethodName = "HWPaymentFailed";
-        public string LogMethodName = "HWLog";
+        public string PaymentSuccessCallbackMethodName = "HWPurchaseSuccess";
+        public string PaymentFailedCallbackMethodName = "HWPurchaseFailed";
+        public string LogMethodName = "HWShowLog";
     }
 }

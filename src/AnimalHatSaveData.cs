@@ -1,0 +1,8 @@
+public class AnimalHatSaveData : ItemSaveData
+{
+    public int hatType;
+
+    public AnimalHatSaveData(ItemSaveData baseData) : base(baseData)
+    {
+    }
+}

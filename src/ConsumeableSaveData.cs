@@ -1,0 +1,9 @@
+public class ConsumeableSaveData : ItemSaveData
+{
+    public FoodItemTypes foodType;
+    public int foodSVGIndex;
+
+    public ConsumeableSaveData(ItemSaveData baseData) : base(baseData)
+    {
+    }
+}

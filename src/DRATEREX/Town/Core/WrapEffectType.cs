@@ -1,0 +1,8 @@
+namespace DRATEREX.Town.Core
+{
+    public enum WrapEffectType
+    {
+        None,
+        TakeAwayBox
+    }
+}
