@@ -13,12 +13,13 @@ namespace TownHost
     public static class HostScenes
     {
         public const string StarterScene = "DPStarter";
-        public const string NextScene = "Start";
 
         public static void Register()
         {
             Engine.RegisterScene(StarterScene, 0, scene => BuildStarter());
-            Engine.RegisterScene(NextScene, 1, scene => new GameObject("NextScene").AddComponent<ReleaseStarterOnLoad>());
+            Engine.RegisterScene(StartScene.Name, 1, scene => StartScene.Build());
+            House1Scene.Register(2);
+            Engine.RegisterScene(SecondScene.Name, 3, scene => SecondScene.Build());
         }
 
         private static void BuildStarter()
@@ -46,21 +47,6 @@ namespace TownHost
             Engine.Set(starter, "player", player);
             Engine.Set(starter, "backgroundFader", fader);
             Engine.Set(starter, "buildPlatformSpecification", platform);
-        }
-    }
-
-    /// <summary>
-    /// Stands for the game's next scene until it is built here: once loaded it releases the starter,
-    /// as that scene does.
-    /// </summary>
-    public class ReleaseStarterOnLoad : MonoBehaviour
-    {
-        private void Start()
-        {
-            if (Starter.IsPresent)
-            {
-                Starter.Instance.Release();
-            }
         }
     }
 }

@@ -145,6 +145,30 @@ namespace DRATEREX.Town.Street
             }
         }
 
+        /// <summary>
+        /// Takes back what AddItemPrice added for the item and the items it holds.
+        /// </summary>
+        public void RemoveItemPrice(ItemDraggable item)
+        {
+            foreach (var area in item.GetSaveableAreas())
+            {
+                foreach (var obj in area.PossessedObjects)
+                {
+                    if (obj is ItemDraggable)
+                    {
+                        RemoveItemPrice(obj as ItemDraggable);
+                    }
+                }
+            }
+
+            float price;
+            if (dicPrice.TryGetValue(item.UniqueDataID, out price))
+            {
+                totalPrice = Mathf.Max(0f, totalPrice - price);
+                UpdatePrice();
+            }
+        }
+
         public void OpenByHoovering(int itemID)
         {
             if (!isOpen)

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TownHost;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Town.Tests
+{
+    public class SaveTests : TestScene
+    {
+        private const int House1 = 10100;
+        private const int Street1 = 10700;
+
+        private string SavePath
+        {
+            get { return Path.Combine(DataPath, "group.com.zenletix.town", "savedata.json"); }
+        }
+
+        [Fact]
+        public void J3_TheHouseStartsFromTheDefaultsAndComesBackAsItWasLeft()
+        {
+            NewRun();
+            LoadHouse();
+            Assert.Same(Shelf("ShelfTop"), Food(FoodItemTypes.Tomato).Parent.GetSaveableAreas()[0]);
+            Assert.Equal("Floor", Food(FoodItemTypes.Potato).transform.parent.name);
+
+            // The potato is dragged from the floor onto the empty lower shelf of the fridge.
+            Engine.Drag(960, 216, 420, 454);
+            Engine.Run(60);
+            Assert.Equal("ShelfBottom", Food(FoodItemTypes.Potato).transform.parent.name);
+
+            Application.Quit();
+            NewRun();
+            LoadHouse();
+            Assert.Equal("ShelfBottom", Food(FoodItemTypes.Potato).transform.parent.name);
+            Assert.Equal("ShelfTop", Food(FoodItemTypes.Tomato).transform.parent.name);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Animal>());
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void J4_PauseSavesTheSceneUnlessSandboxedAndAnotherGamesSaveIsNoticedOnResume()
+        {
+            NewRun();
+            LoadHouse();
+            Engine.Set(LocalSceneManager.Instance, "sandboxMode", true);
+            Engine.Pause(true);
+            LoadHouse();
+            Assert.False(File.Exists(SavePath));
+
+            Engine.Pause(true);
+            SaveDatabase saved = ReadSave();
+            Assert.Equal(Games.Street, saved.signature.game);
+            Assert.Equal(3, saved.GetSceneItemData(House1).Count);
+
+            // Another game of the set writes the shared save while this one is paused.
+            saved.signature.game = Games.Mall;
+            DataStorage.StoreObjectToFile(saved, SavePath);
+            LocalSceneManager before = LocalSceneManager.Instance;
+            Engine.Pause(false);
+            Assert.True(Engine.RunUntil(() => !TownLoader.IsLoading() && LocalSceneManager.Instance != before, 5f));
+            Assert.Equal(Games.Mall, ReadSave().signature.game);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void TheTreeWithItsAreasAndDataTypesComesBackFromTheFile()
+        {
+            NewRun();
+            HierarchyData root = new HierarchyData { dataId = House1.ToString() };
+            HierarchyData fridge = new HierarchyData { dataId = House1Scene.FridgeId };
+            HierarchyData cow = new HierarchyData { dataId = "cow" };
+            fridge.children.Add(cow, 1);
+            root.children.Add(fridge, 0);
+            root.children.Add(new HierarchyData { dataId = "pot" }, 2);
+            AnimalSaveData cowData = new AnimalSaveData(new ItemSaveData(new SaveData { UniqueId = "cow", LocationId = House1 })) { animalType = AnimalType.Pig, lastDockPosition = 3 };
+            SaveDatabase database = new SaveDatabase();
+            database.SaveScene(root, new List<SaveData> { cowData });
+            SaveDataManager.SaveData(database);
+
+            SaveDatabase loaded = ReadSave();
+            HierarchyData loadedRoot = loaded.GetSceneHierarchyData(House1);
+            Assert.Equal(new[] { House1Scene.FridgeId, "pot" }, loadedRoot.children.Keys.Select(k => k.dataId));
+            Assert.Equal(new[] { 0, 2 }, loadedRoot.children.Values);
+            HierarchyData loadedFridge = HierarchyHelper.GetHierarchyFromId(loadedRoot, House1Scene.FridgeId);
+            Assert.Equal(1, loadedFridge.children[HierarchyHelper.GetHierarchyFromId(loadedRoot, "cow")]);
+            AnimalSaveData loadedCow = Assert.IsType<AnimalSaveData>(loaded.GetSceneItemData(House1)["cow"]);
+            Assert.Equal(AnimalType.Pig, loadedCow.animalType);
+            Assert.Equal(3, loadedCow.lastDockPosition);
+            Assert.Equal(House1, loaded.AnimalData[AnimalType.Pig]);
+        }
+
+        [Fact]
+        public void AnEatenItemIsSavedAsOrphanAndGoesBackToItsDefaultPlace()
+        {
+            NewRun();
+            LoadHouse();
+            ItemConsumable tomato = Food(FoodItemTypes.Tomato);
+            Shelf("ShelfTop").InterruptAction(tomato);
+            ItemDraggablePoolManager.Instance.ReturnItem(tomato);
+            LocalSceneManager.Instance.NotifyOrphanItem(tomato);
+            Application.Quit();
+            Assert.Single(ReadSave().OrphanItems["Street"]);
+
+            NewRun();
+            LoadHouse();
+            Assert.Equal("ShelfTop", Food(FoodItemTypes.Tomato).transform.parent.name);
+            Assert.Empty(SaveDataManager.LoadData().OrphanItems["Street"]);
+        }
+
+        [Fact]
+        public void AnimalsOfOtherScenesAndOfTheDockAreInTheDock()
+        {
+            // A pig left in the street scene by an earlier run.
+            NewRun();
+            SaveDatabase database = SaveDataManager.LoadData();
+            AnimalSaveData pig = new AnimalSaveData(new ItemSaveData(new SaveData { UniqueId = "pig", LocationId = Street1 }) { ItemId = House1Scene.AnimalItemId }) { animalType = AnimalType.Pig };
+            database.SaveScene(new HierarchyData { dataId = Street1.ToString(), children = { { new HierarchyData { dataId = "pig" }, 0 } } }, new List<SaveData> { pig });
+            SaveDataManager.SaveData(database);
+
+            NewRun();
+            LoadHouse();
+            AnimalDockArea dock = UnityEngine.Object.FindObjectOfType<AnimalDockArea>();
+            Assert.Equal(new[] { AnimalType.Pig }, DockedAnimals(dock));
+
+            // The cow goes into the dock too, and both stay there in the next run.
+            Animal cow = UnityEngine.Object.FindObjectsOfType<Animal>().Single(a => a.AnimalVisual.GetAnimalType() == AnimalType.Cow);
+            Assert.True(dock.ForceTriggerAction(cow, null));
+            Application.Quit();
+            NewRun();
+            LoadHouse();
+            Assert.Equal(new[] { AnimalType.Cow, AnimalType.Pig }, DockedAnimals(UnityEngine.Object.FindObjectOfType<AnimalDockArea>()).OrderBy(a => a));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        /// <summary>
+        /// A new start of the program: a fresh engine and game caches, as a new process has them.
+        /// </summary>
+        private void NewRun()
+        {
+            Engine.Reset();
+            Engine.PersistentDataPath = DataPath;
+            HostScenes.Register();
+            Environment.SetEnvironmentVariable(DPApplicationLinkerManager.SharedPathSetting, null);
+            SaveDataManager.LoadData(true);
+            ItemDraggablePoolManager.Instance.DestroyInstance();
+        }
+
+        private static void LoadHouse()
+        {
+            TownLoader.LoadSceneWithId(House1);
+            Assert.True(Engine.RunUntil(() => !TownLoader.IsLoading(), 5f));
+            Engine.Run(5);
+        }
+
+        private SaveDatabase ReadSave()
+        {
+            return (SaveDatabase)DataStorage.LoadObjectFromFile(SavePath, typeof(SaveDatabase));
+        }
+
+        private static ItemConsumable Food(FoodItemTypes foodType)
+        {
+            return UnityEngine.Object.FindObjectsOfType<ItemConsumable>().Single(f => f.FoodType == foodType);
+        }
+
+        private static ActionAreaAttachSlot Shelf(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<ActionAreaAttachSlot>().Single(s => s.name == name);
+        }
+
+        private static IEnumerable<AnimalType> DockedAnimals(AnimalDockArea dock)
+        {
+            return dock.PossessedObjects.Select(o => ((Animal)o).AnimalVisual.GetAnimalType()).ToList();
+        }
+    }
+}
