@@ -136,19 +136,6 @@ namespace Town.Tests
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
-        /// <summary>
-        /// A new start of the program: a fresh engine and game caches, as a new process has them.
-        /// </summary>
-        private void NewRun()
-        {
-            Engine.Reset();
-            Engine.PersistentDataPath = DataPath;
-            HostScenes.Register();
-            Environment.SetEnvironmentVariable(DPApplicationLinkerManager.SharedPathSetting, null);
-            SaveDataManager.LoadData(true);
-            ItemDraggablePoolManager.Instance.DestroyInstance();
-        }
-
         private static void LoadHouse()
         {
             TownLoader.LoadSceneWithId(House1);

@@ -16,9 +16,20 @@ namespace Town.Tests
 
         protected TestScene()
         {
+            NewRun();
+        }
+
+        /// <summary>
+        /// A new start of the program: a fresh engine and game caches, as a new process has them.
+        /// </summary>
+        protected void NewRun()
+        {
             Engine.Reset();
             Engine.PersistentDataPath = DataPath;
             TownHost.HostScenes.Register();
+            Environment.SetEnvironmentVariable(DPApplicationLinkerManager.SharedPathSetting, null);
+            SaveDataManager.LoadData(true);
+            ItemDraggablePoolManager.Instance.DestroyInstance();
         }
 
         public void Dispose()

@@ -92,6 +92,7 @@ namespace DRATEREX.Town.Street
 
     private void OnDropAnimationComplete(StreetSVGAnimator streetSVGAnimator)
     {
+      streetSVGAnimator.OnComplete.RemoveListener(OnDropAnimationComplete);
       simpleParticlePlayer.Play();
     }
 

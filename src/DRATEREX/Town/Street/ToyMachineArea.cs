@@ -138,7 +138,7 @@ namespace DRATEREX.Town.Street
                 return false;
             }
 
-            (item as ItemToyBall).SetToUnClicked();
+            (item as ItemToyBall)?.SetToUnClicked();
 
             return base.TriggerAction(item, useTween, desiredPosition);
         }
