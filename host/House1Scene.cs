@@ -57,7 +57,7 @@ namespace TownHost
 
         public static void Build()
         {
-            // Camera, on a single floor as wide as the view.
+            // Camera, on a single floor two views wide, so that a swipe pans.
             GameObject cameraObject = new GameObject("Main Camera");
             cameraObject.tag = "MainCamera";
             cameraObject.transform.position = new Vector3(0f, 0f, -10f);
@@ -70,7 +70,7 @@ namespace TownHost
 
             GameObject floorLevelObject = new GameObject("FloorLevel");
             CameraFloorLevel floorLevel = floorLevelObject.AddComponent<CameraFloorLevel>();
-            BoxCollider2D floorCollider = Box(floorLevelObject, 17.8f, 10f, 0f, 0f);
+            BoxCollider2D floorCollider = Box(floorLevelObject, 35.6f, 10f, 0f, 0f);
             floorCollider.isTrigger = true;
             Engine.Set(floorLevel, "floorCollider", floorCollider);
             Engine.Set(floorLevel, "floorRelativeRenderer", floorLevelObject.AddComponent<SpriteRenderer>());
@@ -87,7 +87,7 @@ namespace TownHost
 
             GameObject floor = Engine.CreateChild(root, "Floor", new Vector3(0f, -3.5f, 0f));
             ActionAreaAttach floorArea = floor.AddComponent<ActionAreaAttach>();
-            Engine.Set(floorArea, "areaCollider", Box(floor, 16f, 2f, 0f, 0f));
+            Engine.Set(floorArea, "areaCollider", Box(floor, 34f, 2f, 0f, 0f));
             floorLevel.floorActionAreaAttach = floorArea;
             Engine.Set(sceneManager, "ownedAreas", new List<ActionArea> { floorArea });
 
@@ -100,8 +100,9 @@ namespace TownHost
 
             BuildDoor(floor);
 
-            // The dock for the animals of other scenes, across the top.
-            GameObject dockObject = Engine.CreateChild(root, "AnimalDock", new Vector3(0f, 4f, 0f));
+            // The dock for the animals of other scenes, across the top of the view (it moves with
+            // the camera); its holder scrolls.
+            GameObject dockObject = Engine.CreateChild(cameraObject, "AnimalDock", new Vector3(0f, 4f, 10f));
             AnimalDock dock = dockObject.AddComponent<AnimalDock>();
             Engine.Set(dock, "staticDataID", DockId);
             DPRaycastReceiver dockReceiver = dockObject.AddComponent<DPRaycastReceiver>();
@@ -119,12 +120,13 @@ namespace TownHost
             DPScrollView scrollView = dockObject.AddComponent<DPScrollView>();
             Engine.Set(scrollView, "targetCamera", camera);
             Engine.Set(scrollView, "dpRaycastReceiver", dockReceiver);
-            Engine.Set(scrollView, "scrollTargetTransform", container.transform);
+            Engine.Set(scrollView, "scrollTargetTransform", dockAreaObject.transform);
             scrollView.contentBorder1 = Engine.CreateChild(container, "ContentBorder1", Vector3.zero).transform;
             scrollView.contentBorder2 = Engine.CreateChild(container, "ContentBorder2", Vector3.zero).transform;
             scrollView.bound1 = Engine.CreateChild(dockObject, "Bound1", new Vector3(-8f, 0f, 0f)).transform;
             scrollView.bound2 = Engine.CreateChild(dockObject, "Bound2", new Vector3(8f, 0f, 0f)).transform;
             dock.dpScrollView = scrollView;
+            BuildDockButton(cameraObject, dock, dockArea, container);
 
             SceneBuilder builder = root.AddComponent<SceneBuilder>();
             Engine.Set(builder, "animalDock", dock);
@@ -136,6 +138,36 @@ namespace TownHost
             Engine.Set(sceneManager, "frontPlan", frontPlan);
             Engine.Set(sceneManager, "sceneBuilder", builder);
             Engine.Set(sceneManager, "cameraController", cameraController);
+        }
+
+        /// <summary>
+        /// The button at the top right that opens and closes the tray: closed, the tray and its
+        /// animals slide up out of view.
+        /// </summary>
+        private static void BuildDockButton(GameObject cameraObject, AnimalDock dock, AnimalDockArea dockArea, GameObject container)
+        {
+            GameObject buttonObject = Engine.CreateChild(cameraObject, "AnimalDockButton", new Vector3(8.45f, 4.45f, 10f));
+            AnimalDockButton button = buttonObject.AddComponent<AnimalDockButton>();
+            Engine.Set(button, "animalDockArea", dockArea);
+            Engine.Set(button, "dpScrollView", dock.dpScrollView);
+            Engine.Set(button, "svgRender", buttonObject.AddComponent<SVGRenderer>());
+            Engine.Set(button, "svgOpen", Graphic("DockOpen", 0.8f, 0.8f));
+            Engine.Set(button, "svgClose", Graphic("DockClose", 0.8f, 0.8f));
+            Engine.Set(button, "animalDock", dock.transform);
+            Engine.Set(button, "animalContainer", container.transform);
+            Engine.Set(button, "dockPosY", 4f);
+            Engine.Set(button, "dockHidePosY", 6.2f);
+            Engine.Set(button, "animalHidePosY", 2.2f);
+            Engine.Set(button, "soundPlayer", buttonObject.AddComponent<SoundPlayer>());
+            Box(buttonObject, 0.8f, 0.8f, 0f, 0f);
+            ObjectTapHelper tapHelper = buttonObject.AddComponent<ObjectTapHelper>();
+            tapHelper.overrideReceivers = new[] { buttonObject.AddComponent<DPRaycastReceiver>() };
+            tapHelper.TouchPlay = new DPRaycastHitEvent();
+            tapHelper.TouchDragPlay = new DPRaycastHitEvent();
+            tapHelper.TouchAndReleasePlay = new DPRaycastHitEvent();
+            tapHelper.TouchUpPlay = new DPTouchEvent();
+            Engine.AddPersistentListener(tapHelper.TouchAndReleasePlay, button, "Toggle");
+            Engine.Set(dock, "ownedAdditionalInitializeables", new List<GameObject> { buttonObject });
         }
 
         private static ActionAreaAttachSlot Shelf(GameObject fridge, string name, float height)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
 using Random = UnityEngine.Random;
@@ -41,6 +42,8 @@ public class ActionAreaRandomFiller : ActionAreaAttach
     {
         foreach (var areaToFill in areasToFill)
         {
+            // Items the area refuses are kept aside and come back to this filler afterwards.
+            var refusedItems = new List<ItemDraggable>();
             // Stops when this filler runs out of items; targetPositions needs at least amount
             // entries, because the current count indexes it.
             while (possessedObjects.Count > 0 && areaToFill.area.PossessedObjects.Count < areaToFill.amount)
@@ -49,9 +52,13 @@ public class ActionAreaRandomFiller : ActionAreaAttach
                 if (item != null)
                 {
                     var pos = (Vector2)areaToFill.targetPositions[areaToFill.area.PossessedObjects.Count].position;
-                    areaToFill.area.ForceTriggerAction(item, pos);
+                    if (!areaToFill.area.ForceTriggerAction(item, pos))
+                    {
+                        refusedItems.Add(item);
+                    }
                 }
             }
+            refusedItems.ForEach(item => ForceTriggerAction(item));
         }
     }
 

@@ -9,8 +9,8 @@ using System;
 public class AnimalVisual : MonoBehaviour
 {
     /// <summary>
-    /// Raised on every SetFace call, including repeats of the same face and the automatic blink
-    /// changes.
+    /// Raised on every SetFace call, including repeats of the same face and the return to Normal
+    /// after a blink.
     /// </summary>
     public Action<AnimalFaceType> OnFaceTypeChanged;
 
@@ -157,15 +157,16 @@ public class AnimalVisual : MonoBehaviour
     }
 
     /// <summary>
-    /// Only blinks from Normal. The 0.2 s Sleeping face reverts to Normal, which schedules the next
-    /// blink, so blinking repeats by itself. A non-Normal face set without a time ends the loop at
-    /// its next Blink.
+    /// Only blinks from Normal. The sleeping graphic shows for 0.2 s while the face type stays
+    /// Normal (a blink is no sleep), then SetFace(Normal) schedules the next blink, so blinking
+    /// repeats by itself. A non-Normal face set without a time ends the loop at its next Blink.
     /// </summary>
     private void Blink()
     {
         if( faceType == AnimalFaceType.Normal )
         {
-            SetFace( AnimalFaceType.Sleeping, 0.2f );
+            face.vectorGraphics = AnimalPartsManager.GetSVG( animalType ).GetFace( AnimalFaceType.Sleeping );
+            faceInvoke = this.Invoke( () => SetFace( AnimalFaceType.Normal ), 0.2f );
         }
     }
 

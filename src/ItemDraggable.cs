@@ -171,6 +171,8 @@ public class ItemDraggable : ItemBase, ICameraBlocker
         else
         {
             raycastOrigins = new Vector2[raycastTransforms.Count];
+            // The hover and fall-down passes still cast from the single raycast transform.
+            raycastTransform = raycastTransform != null ? raycastTransform : transform;
         }
 
         inputCollider = GetComponent<Collider2D>();

@@ -69,7 +69,10 @@ public class ItemDraggablePoolManager : IInitializeable {
 
 	private ItemDraggable AddItemToPool(int id) {
 		ItemDraggable res = ItemFactory.InstantiateItem<ItemDraggable>(id);
-		ReturnItem(res);
+		// An id without a prefab gives no item, and there is nothing to pool.
+		if (res != null) {
+			ReturnItem(res);
+		}
 		return res;
 	}
 

@@ -12,7 +12,8 @@ public class ItemGlasses : ItemDraggable {
 	private int glassType;
 	public int GlassType { get { return glassType; } set { glassType = value; } }
 
-	public void Initialize() {
+	public override void Initialize() {
+		base.Initialize();
 		UpdateVisual();
 	}
 

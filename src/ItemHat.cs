@@ -12,7 +12,8 @@ public class ItemHat : ItemDraggable {
 	private int hatType;
 	public int HatType { get { return hatType; } set { hatType = value; } }
 
-	public void Initialize() {
+	public override void Initialize() {
+		base.Initialize();
 		UpdateVisual();
 	}
 

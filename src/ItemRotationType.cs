@@ -1,10 +1,11 @@
 using System;
 
 /// <summary>
-/// How an item is tilted when an animal holds it.
+/// How an item is tilted when an animal holds it; None (the areas' default) keeps it upright.
 /// </summary>
 public enum ItemRotationType
 {
+    None,
     LeftHand,
     RightHand
 }

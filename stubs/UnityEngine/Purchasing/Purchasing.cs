@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service, so it answers unpaid:
 // initialising reports the configured products with no receipt, a purchase fails (user
-// cancelled) and Apple's restore answers false. Only the host's own call StandIn.Billing.SetPaid
+// cancelled) and Apple's restore answers false. Only a test's own call StandIn.Billing.SetPaid
 // gives a product a receipt (and lets its purchase go through). Answers arrive on a later frame,
 // as the store's do.
 using System;

@@ -8,7 +8,7 @@ namespace DRATEREX.Town.Street
     /// Oven that closes its door and turns on when food is placed. Cooking is only enabled once the
     /// door has finished closing.
     /// </summary>
-    public class StreetHouse1Oven : ActionAreaSlotCook
+    public class StreetHouse1Oven : ActionAreaCook
     {
         [SerializeField] private DoorMechanism door;
         [SerializeField] private StreetHouse1OvenButton button;
