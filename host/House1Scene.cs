@@ -58,27 +58,7 @@ namespace TownHost
         public static void Build()
         {
             // Camera, on a single floor two views wide, so that a swipe pans.
-            GameObject cameraObject = new GameObject("Main Camera");
-            cameraObject.tag = "MainCamera";
-            cameraObject.transform.position = new Vector3(0f, 0f, -10f);
-            Camera camera = cameraObject.AddComponent<Camera>();
-            camera.orthographic = true;
-            camera.orthographicSize = 5f;
-            cameraObject.AddComponent<DPRaycastCamera>();
-            CameraController cameraController = cameraObject.AddComponent<CameraController>();
-            Engine.Set(cameraController, "staticDataID", CameraId);
-
-            GameObject floorLevelObject = new GameObject("FloorLevel");
-            CameraFloorLevel floorLevel = floorLevelObject.AddComponent<CameraFloorLevel>();
-            BoxCollider2D floorCollider = Box(floorLevelObject, 35.6f, 10f, 0f, 0f);
-            floorCollider.isTrigger = true;
-            Engine.Set(floorLevel, "floorCollider", floorCollider);
-            Engine.Set(floorLevel, "floorRelativeRenderer", floorLevelObject.AddComponent<SpriteRenderer>());
-            floorLevel.OnValidate();
-            CameraFloorLevelContainer floorLevels = floorLevelObject.AddComponent<CameraFloorLevelContainer>();
-            Engine.Set(floorLevels, "floorLevels", new List<CameraFloorLevel> { floorLevel });
-            Engine.Set(cameraController, "floorLevelContainer", floorLevels);
-            Engine.Set(cameraController, "currentFloorLevel", floorLevel);
+            CameraController cameraController = BuildCamera(CameraId, 35.6f, out CameraFloorLevel floorLevel);
 
             // The scene root with the floor, which holds the fridge and the door.
             GameObject root = new GameObject("LocalSceneManager");
@@ -100,11 +80,52 @@ namespace TownHost
 
             BuildDoor(floor);
 
+            BuildSceneParts(root, cameraController, DockId);
+        }
+
+        /// <summary>
+        /// The main camera with its controller, over one floor of the given width.
+        /// </summary>
+        public static CameraController BuildCamera(string cameraId, float floorWidth, out CameraFloorLevel floorLevel)
+        {
+            GameObject cameraObject = new GameObject("Main Camera");
+            cameraObject.tag = "MainCamera";
+            cameraObject.transform.position = new Vector3(0f, 0f, -10f);
+            Camera camera = cameraObject.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.orthographicSize = 5f;
+            cameraObject.AddComponent<DPRaycastCamera>();
+            CameraController cameraController = cameraObject.AddComponent<CameraController>();
+            Engine.Set(cameraController, "staticDataID", cameraId);
+
+            GameObject floorLevelObject = new GameObject("FloorLevel");
+            floorLevel = floorLevelObject.AddComponent<CameraFloorLevel>();
+            BoxCollider2D floorCollider = Box(floorLevelObject, floorWidth, 10f, 0f, 0f);
+            floorCollider.isTrigger = true;
+            Engine.Set(floorLevel, "floorCollider", floorCollider);
+            Engine.Set(floorLevel, "floorRelativeRenderer", floorLevelObject.AddComponent<SpriteRenderer>());
+            floorLevel.OnValidate();
+            CameraFloorLevelContainer floorLevels = floorLevelObject.AddComponent<CameraFloorLevelContainer>();
+            Engine.Set(floorLevels, "floorLevels", new List<CameraFloorLevel> { floorLevel });
+            Engine.Set(cameraController, "floorLevelContainer", floorLevels);
+            Engine.Set(cameraController, "currentFloorLevel", floorLevel);
+            return cameraController;
+        }
+
+        /// <summary>
+        /// The parts every street scene has: the animal dock with its button, the scene builder,
+        /// the front plan and the drag plane, handed to the scene manager.
+        /// </summary>
+        public static void BuildSceneParts(GameObject root, CameraController cameraController, string dockId)
+        {
+            LocalSceneManager sceneManager = root.GetComponent<LocalSceneManager>();
+            GameObject cameraObject = cameraController.gameObject;
+            Camera camera = cameraObject.GetComponent<Camera>();
             // The dock for the animals of other scenes, across the top of the view (it moves with
             // the camera); its holder scrolls.
             GameObject dockObject = Engine.CreateChild(cameraObject, "AnimalDock", new Vector3(0f, 4f, 10f));
             AnimalDock dock = dockObject.AddComponent<AnimalDock>();
-            Engine.Set(dock, "staticDataID", DockId);
+            Engine.Set(dock, "staticDataID", dockId);
             DPRaycastReceiver dockReceiver = dockObject.AddComponent<DPRaycastReceiver>();
             Box(dockObject, 16f, 1.8f, 0f, 0f);
             GameObject dockAreaObject = Engine.CreateChild(dockObject, "DockArea", Vector3.zero);
@@ -251,13 +272,75 @@ namespace TownHost
             {
                 Engine.Set(visual, point, Engine.CreateChild(head, point, Vector3.zero).transform);
             }
+            AnimalAreas(animal, visual, torso);
             return prefab;
+        }
+
+        /// <summary>
+        /// The animal's own areas: a hand slot on each side, the mouth below the head, the hat and
+        /// glasses slots on it and the costume area on the body.
+        /// </summary>
+        private static void AnimalAreas(Animal animal, AnimalVisual visual, GameObject torso)
+        {
+            ActionAreaAnimalHandSlot left = HandSlot(torso, "LeftHandSlot", -0.8f, AnimalHandSide.Left, ItemRotationType.LeftHand);
+            ActionAreaAnimalHandSlot right = HandSlot(torso, "RightHandSlot", 0.8f, AnimalHandSide.Right, ItemRotationType.RightHand);
+
+            GameObject mouthObject = Engine.CreateChild(((Transform)Engine.Get(visual, "mouthAttachPointTransform")).gameObject, "Mouth", new Vector3(0f, -0.4f, 0f));
+            ActionAreaAnimalMouth mouth = mouthObject.AddComponent<ActionAreaAnimalMouth>();
+            AnimalArea(mouth, Box(mouthObject, 1f, 0.7f, 0f, 0f));
+            Engine.Set(mouth, "parentAnimal", animal);
+            Engine.Set(mouth, "animalHandSlots", new ActionAreaAttach[] { left, right });
+            foreach (string effect in new[] { "eatEffect", "drinkEffect", "toothBrushEffect" })
+            {
+                Engine.Set(mouth, effect, Engine.CreateChild(mouthObject, effect, Vector3.zero).AddComponent<EffectController>());
+            }
+
+            ActionAreaSwap hat = SwapSlot<DRATEREX.Town.Core.ActionAreaHat>(animal, visual, "hatAttachPointTransform", "HatSlot", 0.5f, left, right);
+            ActionAreaSwap glasses = SwapSlot<DRATEREX.Town.Core.ActionAreaGlasses>(animal, visual, "glassAttachPointTransform", "GlassesSlot", 0.1f, left, right);
+
+            GameObject wearObject = Engine.CreateChild(torso, "Costume", new Vector3(0f, 0.2f, 0f));
+            ActionAreaWear wear = wearObject.AddComponent<ActionAreaWear>();
+            AnimalArea(wear, Box(wearObject, 0.8f, 1.2f, 0f, 0f));
+            Engine.Set(wear, "parentAnimal", animal);
+            Engine.Set(wear, "changeClothEffect", Engine.CreateChild(wearObject, "ChangeCloth", Vector3.zero).AddComponent<EffectController>());
+
+            Engine.Set(animal, "ownedAreas", new List<ActionArea> { left, right, mouth, hat, glasses, wear });
+        }
+
+        private static ActionAreaAnimalHandSlot HandSlot(GameObject torso, string name, float x, AnimalHandSide side, ItemRotationType rotation)
+        {
+            GameObject slotObject = Engine.CreateChild(torso, name, new Vector3(x, 0.2f, 0f));
+            ActionAreaAnimalHandSlot slot = slotObject.AddComponent<ActionAreaAnimalHandSlot>();
+            AnimalArea(slot, Box(slotObject, 0.6f, 0.8f, 0f, 0f));
+            Engine.Set(slot, "handSide", side);
+            Engine.Set(slot, "itemRotationType", rotation);
+            return slot;
+        }
+
+        private static ActionAreaSwap SwapSlot<T>(Animal animal, AnimalVisual visual, string point, string name, float y, params ActionAreaAnimalHandSlot[] hands) where T : ActionAreaSwap
+        {
+            GameObject slotObject = Engine.CreateChild(((Transform)Engine.Get(visual, point)).gameObject, name, new Vector3(0f, y, 0f));
+            T slot = slotObject.AddComponent<T>();
+            AnimalArea(slot, Box(slotObject, 1.2f, 0.4f, 0f, 0f));
+            Engine.Set(slot, "animal", animal);
+            Engine.Set(slot, "handSlots", hands);
+            return slot;
+        }
+
+        /// <summary>
+        /// An area of the animal takes small items.
+        /// </summary>
+        private static void AnimalArea(ActionArea area, BoxCollider2D areaCollider)
+        {
+            Engine.Set(area, "areaCollider", areaCollider);
+            Engine.Set(area, "acceptedItemFilterType", 0x01);
+            Engine.Set(area, "acceptedItemSizes", ItemDraggableSize.ItemSmall);
         }
 
         /// <summary>
         /// The parts that every draggable item has: drag, touch collider and sorted renderer.
         /// </summary>
-        private static void SetUpDraggable(ItemDraggable item, int itemId, ItemDraggableSize size, float width, float height)
+        public static void SetUpDraggable(ItemDraggable item, int itemId, ItemDraggableSize size, float width, float height)
         {
             GameObject prefab = item.gameObject;
             prefab.AddComponent<DPDrag2D>();
@@ -270,7 +353,7 @@ namespace TownHost
             Engine.Set(item, "size", size);
         }
 
-        private static BoxCollider2D Box(GameObject target, float width, float height, float offsetX, float offsetY)
+        public static BoxCollider2D Box(GameObject target, float width, float height, float offsetX, float offsetY)
         {
             BoxCollider2D box = target.AddComponent<BoxCollider2D>();
             box.size = new Vector2(width, height);
@@ -319,11 +402,23 @@ namespace TownHost
                 animals.Add(animal);
             }
 
-            AnimalCostume noCostume = ScriptableObject.CreateInstance<AnimalCostume>();
-            Engine.Set(noCostume, "costumeType", AnimalCostumeType.kNone);
+            List<AnimalCostume> costumes = new List<AnimalCostume>();
+            foreach (AnimalCostumeType costumeType in System.Enum.GetValues(typeof(AnimalCostumeType)))
+            {
+                AnimalCostume costume = ScriptableObject.CreateInstance<AnimalCostume>();
+                Engine.Set(costume, "costumeType", costumeType);
+                Engine.Set(costume, "folded", Graphic(costumeType + "Folded", 1f, 0.6f));
+                costumes.Add(costume);
+            }
             AnimalPartsManager parts = ScriptableObject.CreateInstance<AnimalPartsManager>();
             Engine.Set(parts, "animalSVGs", animals.ToArray());
-            Engine.Set(parts, "costumes", new[] { noCostume });
+            Engine.Set(parts, "costumes", costumes.ToArray());
+            foreach (string kind in new[] { "Glasses", "Hat" })
+            {
+                AnimalDecorationList list = ScriptableObject.CreateInstance<AnimalDecorationList>();
+                Engine.Set(list, "visuals", new List<SVGAsset> { Graphic(kind + "0", 1f, 0.4f), Graphic(kind + "1", 1f, 0.4f) });
+                Engine.Set(parts, "animal" + kind + "List", list);
+            }
             return parts;
         }
     }

@@ -20,27 +20,7 @@ namespace TownHost
 
         public static void Build()
         {
-            GameObject cameraObject = new GameObject("Main Camera");
-            cameraObject.tag = "MainCamera";
-            cameraObject.transform.position = new Vector3(0f, 0f, -10f);
-            Camera camera = cameraObject.AddComponent<Camera>();
-            camera.orthographic = true;
-            camera.orthographicSize = 5f;
-            cameraObject.AddComponent<DPRaycastCamera>();
-            CameraController cameraController = cameraObject.AddComponent<CameraController>();
-            Engine.Set(cameraController, "staticDataID", "10700-1");
-
-            GameObject floorLevelObject = new GameObject("FloorLevel");
-            CameraFloorLevel floorLevel = floorLevelObject.AddComponent<CameraFloorLevel>();
-            BoxCollider2D floorCollider = Box(floorLevelObject, 17.8f, 10f);
-            floorCollider.isTrigger = true;
-            Engine.Set(floorLevel, "floorCollider", floorCollider);
-            Engine.Set(floorLevel, "floorRelativeRenderer", floorLevelObject.AddComponent<SpriteRenderer>());
-            floorLevel.OnValidate();
-            CameraFloorLevelContainer floorLevels = floorLevelObject.AddComponent<CameraFloorLevelContainer>();
-            Engine.Set(floorLevels, "floorLevels", new List<CameraFloorLevel> { floorLevel });
-            Engine.Set(cameraController, "floorLevelContainer", floorLevels);
-            Engine.Set(cameraController, "currentFloorLevel", floorLevel);
+            CameraController cameraController = House1Scene.BuildCamera("10700-1", 17.8f, out CameraFloorLevel floorLevel);
 
             GameObject root = new GameObject("LocalSceneManager");
             LocalSceneManager sceneManager = root.AddComponent<LocalSceneManager>();
@@ -57,40 +37,7 @@ namespace TownHost
             GameObject[] shopEntranceTaps = BuildShopEntrance(root, new Vector3(6f, -1f, 0f));
             Engine.Set(sceneManager, "ownedAdditionalInitializeables", new List<GameObject> { cupboard, slidingDoor, shopEntranceTaps[0], shopEntranceTaps[1] });
 
-            GameObject dockObject = Engine.CreateChild(root, "AnimalDock", new Vector3(0f, 4f, 0f));
-            AnimalDock dock = dockObject.AddComponent<AnimalDock>();
-            Engine.Set(dock, "staticDataID", "10700-3");
-            DPRaycastReceiver dockReceiver = dockObject.AddComponent<DPRaycastReceiver>();
-            Box(dockObject, 16f, 1.8f);
-            GameObject dockAreaObject = Engine.CreateChild(dockObject, "DockArea", Vector3.zero);
-            AnimalDockArea dockArea = dockAreaObject.AddComponent<AnimalDockArea>();
-            Engine.Set(dockArea, "areaCollider", Box(dockAreaObject, 16f, 1.8f));
-            Engine.Set(dockArea, "acceptedItemFilterType", 0x01);
-            Engine.Set(dockArea, "acceptedItemSizes", ItemDraggableSize.Animal);
-            Engine.Set(dockArea, "animalDock", dock);
-            GameObject container = Engine.CreateChild(dockAreaObject, "AnimalContainer", new Vector3(0f, -0.8f, 0f));
-            Engine.Set(dockArea, "animalContainer", container.transform);
-            Engine.Set(dock, "animalHolder", dockArea);
-            Engine.Set(dock, "ownedAreas", new List<ActionArea> { dockArea });
-            DPScrollView scrollView = dockObject.AddComponent<DPScrollView>();
-            Engine.Set(scrollView, "targetCamera", camera);
-            Engine.Set(scrollView, "dpRaycastReceiver", dockReceiver);
-            Engine.Set(scrollView, "scrollTargetTransform", container.transform);
-            scrollView.contentBorder1 = Engine.CreateChild(container, "ContentBorder1", Vector3.zero).transform;
-            scrollView.contentBorder2 = Engine.CreateChild(container, "ContentBorder2", Vector3.zero).transform;
-            scrollView.bound1 = Engine.CreateChild(dockObject, "Bound1", new Vector3(-8f, 0f, 0f)).transform;
-            scrollView.bound2 = Engine.CreateChild(dockObject, "Bound2", new Vector3(8f, 0f, 0f)).transform;
-            dock.dpScrollView = scrollView;
-
-            SceneBuilder builder = root.AddComponent<SceneBuilder>();
-            Engine.Set(builder, "animalDock", dock);
-            ItemDraggableFrontPlan frontPlan = root.AddComponent<ItemDraggableFrontPlan>();
-            Engine.Set(frontPlan, "frontPlanTransform", Engine.CreateChild(root, "FrontPlan", Vector3.zero).transform);
-            Engine.Set(sceneManager, "dragPlane", Engine.CreateChild(root, "DragPlane", Vector3.zero).AddComponent<DPPlane>());
-            Engine.Set(sceneManager, "animalDock", dock);
-            Engine.Set(sceneManager, "frontPlan", frontPlan);
-            Engine.Set(sceneManager, "sceneBuilder", builder);
-            Engine.Set(sceneManager, "cameraController", cameraController);
+            House1Scene.BuildSceneParts(root, cameraController, "10700-3");
             Engine.Set(sceneManager, "soundPlayer", root.AddComponent<SoundPlayer>());
         }
 

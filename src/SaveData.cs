@@ -13,6 +13,8 @@ public class SaveData
     public SaveData()
     {
         NativeGame = LinkerGameGlobalManager.GameName.ToString();
+        // A static object's data is made in its scene and is kept under that location.
+        LocationId = LocationTypeHelper.GetCurrentLocationId();
     }
 
     public SaveData(SaveData baseData)

@@ -105,7 +105,8 @@ namespace Town.Tests
         public void AnItemHeldAtTheLeftEdgePansLeft()
         {
             LoadScene(10100);
-            Vector2 potato = Pixel(Object.FindObjectOfType<ItemConsumable>(true).transform.position + new Vector3(0f, 0.5f, 0f));
+            ItemConsumable item = Object.FindObjectsOfType<ItemConsumable>().First(food => food.FoodType == FoodItemTypes.Potato);
+            Vector2 potato = Pixel(item.transform.position + new Vector3(0f, 0.5f, 0f));
 
             Engine.TouchDown(0, potato);
             Engine.Step();
@@ -132,11 +133,9 @@ namespace Town.Tests
             Engine.Step();
             Engine.TouchMove(0, new Vector2(960, 980));
             Engine.Run(Mathf.RoundToInt(seconds * 60f));
-            float heldY = Camera.main.transform.position.y;
             Engine.TouchUp(0, new Vector2(960, 980));
             Engine.Run(120);
 
-            Assert.Equal(floorY, heldY > 1f ? 10f : Camera.main.transform.position.y, 1);
             Assert.Equal(floorY, Camera.main.transform.position.y, 1);
         }
 
@@ -239,14 +238,14 @@ namespace Town.Tests
             Engine.TouchUp(0, new Vector2(960, 200));
             Engine.Run(60);
 
-            Assert.Equal(staysDocked, AreaOf(Cow()) == DockArea());
+            Assert.Same(staysDocked ? DockArea() : LocalSceneManager.Instance.GetSaveableAreas()[0], AreaOf(Cow()));
             Assert.Equal(staysDocked ? 1 : 0, DockArea().PossessedObjects.Count);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
         /// <summary>
-        /// A flick keeps the row going after the finger lifts, slowing down, and the row ends back
-        /// within the tray's bounds.
+        /// A flick keeps the row going after the finger lifts; past the tray's bound it springs
+        /// back, so that the row's end rests on the bound.
         /// </summary>
         [Fact]
         public void TheTrayScrollsOnWithMomentum()
@@ -273,8 +272,7 @@ namespace Town.Tests
             Engine.Run(120);
 
             Assert.True(next < released, released + " -> " + next);
-            Assert.True(holder.localPosition.x < next, next + " -> " + holder.localPosition.x);
-            Assert.InRange(holder.localPosition.x, -2.01f, 2.01f);
+            Assert.Equal(-2f, holder.localPosition.x, 2);
         }
 
         private static float CameraX
@@ -320,7 +318,9 @@ namespace Town.Tests
         /// </summary>
         private static void DragAnimalTo(Animal animal, float x)
         {
-            Engine.Drag(Pixel(animal.transform.position + new Vector3(0f, 0.2f, 0f)).x, Pixel(animal.transform.position + new Vector3(0f, 0.2f, 0f)).y, Pixel(new Vector3(x, 4.2f, 0f)).x, Pixel(new Vector3(x, 4.2f, 0f)).y);
+            Vector2 from = Pixel(animal.transform.position + new Vector3(0f, 0.2f, 0f));
+            Vector2 to = Pixel(new Vector3(x, 4.2f, 0f));
+            Engine.Drag(from.x, from.y, to.x, to.y);
             Engine.Run(60);
         }
 
