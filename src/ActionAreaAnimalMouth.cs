@@ -174,8 +174,8 @@ public class ActionAreaAnimalMouth: ActionArea
             (item as ItemConsumable).Consume();
 
             // Registering the shrink sequence lets the base class kill it if the action is
-            // interrupted; its completion calls DoEatAction again.
-            Sequence sequence = ItemTweener.ScaleDraggable(item, Vector2.zero, DoEatAction);
+            // interrupted; once the food has shrunk away it is hidden.
+            Sequence sequence = ItemTweener.ScaleDraggable(item, Vector2.zero, OnEaten);
             itemDraggableSequences.Add(item, sequence);
             // Eating feedback starts right away, not only once the shrink finishes.
             DoEatAction(item);
@@ -205,10 +205,15 @@ public class ActionAreaAnimalMouth: ActionArea
         return previousItemDraggable.transform.DOMoveY(parentAnimal.transform.position.y + parentAnimal.FallOnFloorPositionY, fallDownDuration).SetEase(Ease.OutBack);
     }
 
-    void DoEatAction(ItemDraggable item)
+    void OnEaten(ItemDraggable item)
     {
         // Removing the entry lets the item be registered again on a later eat.
         itemDraggableSequences.Remove(item);
+        item.gameObject.SetActive(false);
+    }
+
+    void DoEatAction(ItemDraggable item)
+    {
         PlayEatAnimation();
         //stop item effects
         if(item.EffectManager != null)

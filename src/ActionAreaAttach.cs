@@ -446,11 +446,11 @@ public class ActionAreaAttach : ActionArea
             int itemMaxSortingOrder = listReOrdered[i].MaxSortingOrder;
 
             // An item on a lower layer, or at or below the last order on the same layer, is pushed
-            // just above the previous item, on the previous item's layer.
+            // just above the previous item.
             if (itemBaseSortingLayerValue < baseSortingLayerValue || (itemBaseSortingLayerValue == baseSortingLayerValue && itemOrderInLayerValue <= lastOrderInLayer))
             {
                 ++lastOrderInLayer;
-                listReOrdered[i].SetSortingLayerValueAndOrder(baseSortingLayerValue, lastOrderInLayer);
+                listReOrdered[i].SetSortingLayerValueAndOrder(itemBaseSortingLayerValue, lastOrderInLayer);
             }
             else if (itemBaseSortingLayerValue > baseSortingLayerValue)
             {
