@@ -148,6 +148,9 @@ namespace SVGImporter
         public void Restart()
         {
             Stop();
+            // A backward play starts from the last frame.
+            if (!direction)
+                progress = duration;
             Play();
         }
 

@@ -106,6 +106,23 @@ namespace Town.Tests
         }
 
         [Fact]
+        public void AnAnimationRestartedBackwardRunsFromItsLastFrameToItsFirst()
+        {
+            StreetSVGAnimator door = null;
+            Load(() => door = Animator(Area("Safe", new Vector3(4f, 0f, 0f), 2f), "Door"));
+            SVGRenderer visual = door.GetComponent<SVGRenderer>();
+            int completed = 0;
+            door.OnComplete.AddListener(a => completed++);
+
+            door.direction = false;
+            door.Restart();
+            Engine.Step();
+            Assert.Same(door.frames[8], visual.vectorGraphics);
+            Assert.True(Engine.RunUntil(() => completed == 1, 1f));
+            Assert.Same(door.frames[0], visual.vectorGraphics);
+        }
+
+        [Fact]
         public void J11_TappedLampPullsItsCordAndFadesTheRoomDarkThenLight()
         {
             StreetHouse1LivingRoomLamp lamp = null;

@@ -88,11 +88,11 @@ namespace DRATEREX.Town.Street
             // Starts only once per hover session. Later hover calls just refresh isOnHoovering.
             if (hooverCheck == null)
             {
-                svgAnimatorHelper.Play();
                 if (!svgAnimatorHelper.Played)
                 {
                     LocalSceneManager.Instance.SoundPlayer.Play("FreezerOpen", transform);
                 }
+                svgAnimatorHelper.Play();
 
                 hooverUpdate = HooverLateUpdate();
                 hooverCheck = HooverCheck();
