@@ -1,10 +1,10 @@
 /// <summary>
-/// The address that opens a Town game, e.g. zenletixtownmall:// for Mall.
+/// The address that opens a Town game, e.g. townmall:// for Mall.
 /// </summary>
 public static class TownApplicationLinkerHelper
 {
     public static string GetAppURL(Games game)
     {
-        return "zenletixtown" + game.ToString().ToLowerInvariant() + "://";
+        return "town" + game.ToString().ToLowerInvariant() + "://";
     }
 }

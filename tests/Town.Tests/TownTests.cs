@@ -14,7 +14,7 @@ namespace Town.Tests
 {
     public class TownTests : TestScene, IDisposable
     {
-        private const string MallApp = "zenletixtownmall://";
+        private const string MallApp = "townmall://";
         private const string HolidayStoreLink = "https://store.example/holiday";
 
         private readonly string installedApps = Environment.GetEnvironmentVariable(DPApplicationLinkerManager.InstalledAppsSetting);
