@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using EasyEditor;
+using IxlaZo.EasyEditor;
 using UnityEngine;
 
 namespace ZenvoRix {

@@ -395,7 +395,7 @@ namespace Town.Tests
             scaler.referenceResolution = new Vector2(1920f, 1080f);
             scaler.matchWidthOrHeight = 1f;
             GameObject scrollObject = Child(scrollingCanvas, "ScrollView");
-            ScrollView scrollView = scrollObject.AddComponent<ScrollView>();
+            DRATEREX.IAP.Overlay.Unity.ScrollView scrollView = scrollObject.AddComponent<DRATEREX.IAP.Overlay.Unity.ScrollView>();
             GameObject viewport = Child(scrollObject, "Viewport");
             GameObject content = Child(viewport, "Content");
             ((RectTransform)viewport.transform).sizeDelta = ((RectTransform)content.transform).sizeDelta = new Vector2(1600f, 900f);
@@ -432,7 +432,7 @@ namespace Town.Tests
             AddLabel(buy, "Price");
             GameObject image = Child(prefab, "Image");
             image.AddComponent<Image>();
-            image.AddComponent<ImageMask>().Material = new Material(Shader.Find("UI/ImageMask"));
+            image.AddComponent<DRATEREX.IAP.Overlay.Unity.ImageMask>().Material = new Material(Shader.Find("UI/ImageMask"));
             GameObject sticker = Child(prefab, "Sticker", 150f, 120f);
             sticker.AddComponent<Image>();
             AddLabel(sticker, "Text");

@@ -51,15 +51,4 @@ namespace EasyEditor
     public class ReadOnlyAttribute : Attribute
     {
     }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Method)]
-    public class CommentAttribute : Attribute
-    {
-        public readonly string comment;
-
-        public CommentAttribute(string comment)
-        {
-            this.comment = comment;
-        }
-    }
 }

@@ -11,7 +11,7 @@ namespace IxlaZo.Overlay.Unity
     public class UnityImage : MonoBehaviour, IUIElement, IUIImage
     {
         private Image _image;
-        private ImageMask _imageMask;
+        private DRATEREX.IAP.Overlay.Unity.ImageMask _imageMask;
 
         public string ImageID { get; set; }
         
@@ -29,7 +29,7 @@ namespace IxlaZo.Overlay.Unity
         public void Initialize()
         {
             _image = GetComponent<Image>();
-            _imageMask = GetComponent<ImageMask>();
+            _imageMask = GetComponent<DRATEREX.IAP.Overlay.Unity.ImageMask>();
 
             _imageMask.Initialize();
         }

@@ -18,7 +18,7 @@ namespace IxlaZo.Overlay.Unity
         [SerializeField] private GraphicRaycaster _scrollingViewGraphicRaycaster = null;
         [SerializeField] private Image _background = null;
         [SerializeField] private Image _menuBarBackground = null;
-        [SerializeField] private ScrollView _scrollView = null;
+        [SerializeField] private DRATEREX.IAP.Overlay.Unity.ScrollView _scrollView = null;
         [SerializeField] private RectTransform _scrollContent = null;
         
         private StoreUIController _controller;
@@ -58,7 +58,7 @@ namespace IxlaZo.Overlay.Unity
             _popup = GetComponentInChildren<Popup>(true);
             
             SetUpItemPools();
-            _scrollView.Initialize();
+            _scrollView.Initialize(false);
         }
 
         public void EnableInteraction()
@@ -155,7 +155,7 @@ namespace IxlaZo.Overlay.Unity
         private IEnumerator InitializeScollViewCoroutine()
         {
             yield return null;
-            _scrollView.Initialize();
+            _scrollView.Initialize(false);
         }
 
         public void Hide()
