@@ -152,7 +152,7 @@ namespace Town.Tests
             DP.IStore store = (DP.IStore)Activator.CreateInstance(storeType);
             List<DP.IAPVendorData> items = new List<DP.IAPVendorData> { new DP.IAPVendorData("School", "", ProductType.NonConsumable, School) };
             bool setUp = false;
-            DP.IAPBasePurchaseError? error = null;
+            IxlaZo.Base.IAPBasePurchaseError? error = null;
             store.OnSetupSucceeded += () => setUp = true;
             store.OnPurchasingFailed += (item, e) => error = e;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using IxlaZo.Base;
 using System.Linq;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using IxlaZo.Base;
 
 namespace DRATEREX.IAP.Base
 {
