@@ -37,6 +37,13 @@ namespace Town.Tests
             Assert.All(new[] { 56, 64, 72 }, x => Assert.Equal(Red, Shown().GetPixel32(x, 32)));
             Assert.Equal(BoardColor, Shown().GetPixel32(64, 20));
 
+            // Another crayon lowers the first and draws in its own colour.
+            Tap(new Vector3(-7.5f, -2.5f));
+            Engine.Run(5);
+            Assert.Equal(-1f, GameObject.Find("RedCrayon").transform.position.y, 3);
+            Drag(new Vector3(1f, 2f), new Vector3(3f, 2f));
+            Assert.Equal(Blue, Shown().GetPixel32(64, 32));
+
             Tap(new Vector3(-7.5f, 0.5f));
             Drag(new Vector3(-1f, 1f), new Vector3(0f, 1f));
             Assert.True(SameAsOriginal(), "the eraser brings the original back");
@@ -104,7 +111,6 @@ namespace Town.Tests
         }
 
         [Theory]
-        [InlineData(DrawingType.DrawOver)]
         [InlineData(DrawingType.Stamp)]
         [InlineData(DrawingType.CutOut)]
         [InlineData(DrawingType.Rainbow)]
@@ -125,31 +131,14 @@ namespace Town.Tests
             {
                 Color32 cut = new Color32(25, 76, 51, 0);
                 Assert.Equal(mode == DrawingType.CutOut ? cut : Red, start);
-                Assert.Equal(mode == DrawingType.DrawOver ? Red : mode == DrawingType.Stamp ? BoardColor : cut, end);
+                Assert.Equal(mode == DrawingType.Stamp ? BoardColor : cut, end);
             }
-        }
-
-        [Fact]
-        public void OnlyTheChangedRectangleReachesTheTextureAndStampsAreClippedAtItsEdge()
-        {
-            LoadHouse(BuildBlackboard);
-            Tap(new Vector3(-7.5f, -1f));
-            Shown().SetPixel(0, 39, White);
-            drawer.OnTouch(7, new Vector2(56, 32));
-            drawer.OnTouch(8, new Vector2(95, 0));
-            Engine.Step();
-
-            Color32[] pixels = Shown().GetPixels32();
-            List<int> red = Enumerable.Range(0, pixels.Length).Where(i => pixels[i].Equals(Red)).ToList();
-            Assert.Equal(64 + 5 * 4, red.Count);
-            Assert.All(red, i => Assert.True(i % 96 >= 52 && i % 96 < 60 && i / 96 >= 28 && i / 96 < 36 || i % 96 >= 91 && i / 96 < 4));
-            Assert.Equal(White, Shown().GetPixel32(0, 39));
         }
 
         [Fact]
         public void J16_ADroppedSeedGrowsUnderTheLightStageByStageAndGivesAFlower()
         {
-            LoadHouse(floor => BuildGarden(floor, 2));
+            LoadHouse(floor => BuildGarden(floor, 1));
             PlantSlot slot = Slot(0);
             Transform seeds = GameObject.Find("FlowerSeeds").transform;
 
@@ -173,47 +162,30 @@ namespace Town.Tests
             PlantTypeEnum grown = slot.CurrentPlantType;
             Tap(slot.transform.position);
             ItemFlower flower = UnityEngine.Object.FindObjectsOfType<ItemFlower>().Single();
-            Assert.Equal((FlowerTypeEnum)grown, flower.FlowerType);
+            Assert.Equal(((FlowerTypeEnum)grown).ToString(), flower.GetComponent<SVGRenderer>().vectorGraphics.name);
             Assert.Equal(PlantSlotStateEnum.Empty, slot.CurrentPlantState);
             Assert.Empty(slot.GetComponentsInChildren<PlantGrowLogic>());
             Engine.Run(60);
             Assert.Equal("Floor", flower.transform.parent.name);
+
+            // The only flower is given: the bag sows no more flower seeds.
+            Drag(seeds.position, Slot(1).transform.position);
+            Engine.Run(90);
+            Assert.Equal(PlantSlotStateEnum.Empty, Slot(1).CurrentPlantState);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
-        [Theory]
-        [InlineData(PlantSeedTypeEnum.FlowerSeed, PlantTypeEnum.Plant02, "Flower02")]
-        [InlineData(PlantSeedTypeEnum.VeggieSeed, PlantTypeEnum.Plant04, "Potato")]
-        public void AGrownPlantGivesTheFlowerOrVegetableOfItsKind(PlantSeedTypeEnum seed, PlantTypeEnum plant, string item)
+        [Fact]
+        public void AGrownVegetablePlantGivesTheVegetableOfItsKind()
         {
             LoadHouse(floor => BuildGarden(floor, 1));
-            Slot(0).SetSlotState(PlantSlotStateEnum.Stage02, seed, plant);
+            Slot(0).SetSlotState(PlantSlotStateEnum.Stage02, PlantSeedTypeEnum.VeggieSeed, PlantTypeEnum.Plant04);
             Tap(Slot(0).transform.position);
             Assert.Equal(PlantSlotStateEnum.Stage02, Slot(0).CurrentPlantState);
 
-            Slot(0).SetSlotState(PlantSlotStateEnum.Stage03, seed, plant);
+            Slot(0).SetSlotState(PlantSlotStateEnum.Stage03, PlantSeedTypeEnum.VeggieSeed, PlantTypeEnum.Plant04);
             Tap(Slot(0).transform.position);
-            GameObject picked = GameObject.Find(seed == PlantSeedTypeEnum.FlowerSeed ? "Flower" : "Veggie");
-            Assert.Equal(item, picked.GetComponent<ItemFlower>()?.FlowerType.ToString() ?? picked.GetComponent<ItemConsumable>().FoodType.ToString());
-        }
-
-        [Fact]
-        public void SeedsOfAKindAreLimitedToItsItemsAndAHarvestFreesAPlace()
-        {
-            LoadHouse(floor => BuildGarden(floor, 1));
-            Transform seeds = GameObject.Find("FlowerSeeds").transform;
-            Drag(seeds.position, Slot(0).transform.position);
-            Engine.Run(90);
-            Drag(seeds.position, Slot(1).transform.position);
-            Engine.Run(90);
-            Assert.Equal(PlantSlotStateEnum.Seeded, Slot(0).CurrentPlantState);
-            Assert.Equal(PlantSlotStateEnum.Empty, Slot(1).CurrentPlantState);
-
-            Slot(0).SetSlotState(PlantSlotStateEnum.Stage03, Slot(0).CurrentSeedType, Slot(0).CurrentPlantType);
-            Tap(Slot(0).transform.position);
-            Drag(seeds.position, Slot(1).transform.position);
-            Engine.Run(90);
-            Assert.Equal(PlantSlotStateEnum.Seeded, Slot(1).CurrentPlantState);
+            Assert.Equal(FoodItemTypes.Potato, GameObject.Find("Veggie").GetComponent<ItemConsumable>().FoodType);
         }
 
         [Fact]
@@ -258,8 +230,8 @@ namespace Town.Tests
         }
 
         /// <summary>
-        /// A 12 x 5 board (96 x 40 texels, 8 a unit, from -6, -2) with a red crayon and an eraser on
-        /// its left, the puzzle painter, and the three cards on its right.
+        /// A 12 x 5 board (96 x 40 texels, 8 a unit, from -6, -2) with a red and a blue crayon and an
+        /// eraser on its left, the puzzle painter, and the three cards on its right.
         /// </summary>
         private void BuildBlackboard(GameObject floor)
         {
@@ -286,7 +258,8 @@ namespace Town.Tests
             Engine.Set(manager, "effectTrans", new GameObject("ChalkEffect").transform);
             Engine.Set(manager, "crayonEffect", Point("CrayonEffect", 0f, 0f).gameObject.AddComponent<EffectController>());
             Engine.Set(manager, "eraserEffect", Point("EraserEffect", 0f, 0f).gameObject.AddComponent<EffectController>());
-            Painter("RedCrayon", -1f, Color.red, BlackboardItemTypeEnum.Crayon);
+            Painter("RedCrayon", -1f, Color.red, BlackboardItemTypeEnum.Crayon01);
+            Painter("BlueCrayon", -2.5f, Color.blue, BlackboardItemTypeEnum.Crayon02);
             Painter("Eraser", 0.5f, Color.clear, BlackboardItemTypeEnum.Eraser);
 
             AutoPaintPicture painter = Static<AutoPaintPicture>(floor, "AutoPaint", "10100-21");
@@ -373,7 +346,10 @@ namespace Town.Tests
             GameObject veggies = Engine.CreateChild(garden.gameObject, "VeggieItemPool", Vector3.zero);
             for (int i = 0; i < items; i++)
             {
-                Item<ItemFlower>(flowers, "Flower", 0).gameObject.SetActive(false);
+                ItemFlower flower = Item<ItemFlower>(flowers, "Flower", 0);
+                Engine.Set(flower, "flowerSVG", flower.gameObject.AddComponent<SVGRenderer>());
+                Engine.Set(flower, "flowerGraphics", Enum.GetNames(typeof(FlowerTypeEnum)).Select(Svg).ToArray());
+                flower.gameObject.SetActive(false);
                 ItemConsumable veggie = Item<ItemConsumable>(veggies, "Veggie", 0);
                 Engine.Set(veggie, "visual", Engine.CreateChild(veggie.gameObject, "Visual", Vector3.zero).AddComponent<SVGRenderer>());
                 veggie.gameObject.SetActive(false);

@@ -1,11 +1,15 @@
 namespace DRATEREX.Town.Street
 {
     /// <summary>
-    /// The blackboard tools: the eraser restores the board, a crayon paints in its colour.
+    /// The blackboard tools, one value each: the eraser restores the board, each crayon paints in
+    /// its colour.
     /// </summary>
     public enum BlackboardItemTypeEnum
     {
         Eraser,
-        Crayon
+        Crayon01,
+        Crayon02,
+        Crayon03,
+        Crayon04
     }
 }

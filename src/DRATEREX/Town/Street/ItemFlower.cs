@@ -21,11 +21,6 @@ namespace DRATEREX.Town.Street
         [SerializeField]
         private FlowerTypeEnum flowerType;
 
-        public FlowerTypeEnum FlowerType
-        {
-            get { return flowerType; }
-        }
-
         public override void Initialize()
         {
             base.Initialize();

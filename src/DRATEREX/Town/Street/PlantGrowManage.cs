@@ -100,15 +100,13 @@ namespace DRATEREX.Town.Street
         public ItemFlower GetFlowerItem(ItemFlower mItemFlower, PlantTypeEnum mSeedType)
         {
             // The flower type is a direct cast of the plant type, so both enums must keep matching
-            // values. The harvest frees the place its seed took.
-            currentFlowerCount = Mathf.Max(0, currentFlowerCount - 1);
+            // values.
             mItemFlower.SetFlowerType((FlowerTypeEnum) mSeedType);
             return mItemFlower;
         }
 
         public ItemConsumable GetVeggie(ItemConsumable mItemVeggie, PlantTypeEnum mSeedType)
         {
-            currentVeggieCount = Mathf.Max(0, currentVeggieCount - 1);
             switch (mSeedType)
             {
                 case PlantTypeEnum.Plant01:
