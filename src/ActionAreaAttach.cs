@@ -68,7 +68,7 @@ public class ActionAreaAttach : ActionArea
         }
     }
 
-    public virtual void OnDestroy()
+    protected virtual void OnDestroy()
     {
         int countItems = PossessedObjects.Count;
 

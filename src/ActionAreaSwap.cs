@@ -62,7 +62,7 @@ public class ActionAreaSwap : ActionAreaAttachSlot
     }
 
     /// <summary> Clean up all resources.</summary>
-    public override void OnDestroy()
+    protected override void OnDestroy()
     {
         base.OnDestroy();
 

@@ -24,7 +24,7 @@ public class AnimalDockArea : ActionAreaAttach
     /// </summary>
     private bool isDestorying = false;
 
-    public override void OnDestroy()
+    protected override void OnDestroy()
     {
         isDestorying = true;
 

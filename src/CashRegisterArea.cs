@@ -88,7 +88,7 @@ public class CashRegisterArea : ActionAreaAttach {
         totalPrice -= dicPrice[item.UniqueDataID];
         // Clamped at zero so rounding or repeated removal never shows a negative total.
         if (totalPrice < 0) totalPrice = 0;
-        ActionAreaAttach[] allSaveableAreas = item.GetSaveableAreas().ToArray();
+        ActionAreaAttach[] allSaveableAreas = item.GetSaveableAreas();
         foreach (ActionAreaAttach actionAreaAttach in allSaveableAreas) {
             actionAreaAttach.OnItemDetached -= OnChildItemDetached;
             foreach (SaveableObject saveableObject in actionAreaAttach.PossessedObjects) {
@@ -103,7 +103,7 @@ public class CashRegisterArea : ActionAreaAttach {
         listItemDraggable.Add(item);
         // Items nested in the item's areas are priced too, and their later detachment lowers the
         // total.
-        ActionAreaAttach[] allSaveableAreas = item.GetSaveableAreas().ToArray();
+        ActionAreaAttach[] allSaveableAreas = item.GetSaveableAreas();
         foreach (ActionAreaAttach actionAreaAttach in allSaveableAreas) {
             actionAreaAttach.OnItemDetached += OnChildItemDetached;
             foreach (SaveableObject saveableObject in actionAreaAttach.PossessedObjects) {

@@ -52,8 +52,6 @@ public class SaveableObjectStatic : SaveableObject {
     protected override SaveData NewSaveData() {
         SaveData data = new SaveData();
         data.UniqueId = staticDataID;
-        // Saved and restored with the scene it stands in.
-        data.LocationId = LocationTypeHelper.GetCurrentLocationId();
         return data;
     }
     

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using DRATEREX.Town.Street;
 
 public class SortInPlaneAreaGroup : SortInPlaneArea
 {

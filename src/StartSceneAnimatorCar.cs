@@ -1,7 +1,6 @@
 using DG.Tweening;
 using System;
 using UnityEngine;
-using DRATEREX.Town.Street;
 
 /// <summary>
 /// The car uses the start point as both entry and exit: it drives in to the final point and leaves

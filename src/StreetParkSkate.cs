@@ -23,7 +23,7 @@ public class StreetParkSkate : ActionAreaAttachSlot
 		animation.Play();
 	}
 
-	public override void OnDestroy()
+	protected override void OnDestroy()
 	{
 		base.OnDestroy();
 		onDestroy = true;

@@ -7,11 +7,6 @@ using UnityEngine;
 /// </summary>
 public static class UnityExtensions
 {
-    public static Vector3 CopyChangeX(this Vector3 vector, float x)
-    {
-        return new Vector3(x, vector.y, vector.z);
-    }
-
     public static Vector3 CopyChangeY(this Vector3 vector, float y)
     {
         return new Vector3(vector.x, y, vector.z);

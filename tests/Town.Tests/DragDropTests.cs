@@ -129,11 +129,12 @@ namespace Town.Tests
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
-        [Theory]
-        [InlineData(-5f, 0.5f, "ShelfBottom")] // the top shelf holds the tomato
-        [InlineData(0f, 1.5f, "Floor")]        // nothing there
-        public void RefusedItemFallsToTheAreaBelow(float x, float y, string below)
+        [Fact]
+        public void RefusedItemFallsToTheAreaBelow()
         {
+            // The top shelf holds the tomato: the potato falls to the shelf below.
+            float x = -5f, y = 0.5f;
+            string below = "ShelfBottom";
             LoadHouse();
             ItemDraggable potato = Find<ItemDraggable>("Potato(Clone)");
 

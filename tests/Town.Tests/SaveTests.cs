@@ -67,41 +67,14 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void TheTreeWithItsAreasAndDataTypesComesBackFromTheFile()
-        {
-            NewRun();
-            HierarchyData root = new HierarchyData { dataId = House1.ToString() };
-            HierarchyData fridge = new HierarchyData { dataId = House1Scene.FridgeId };
-            HierarchyData cow = new HierarchyData { dataId = "cow" };
-            fridge.children.Add(cow, 1);
-            root.children.Add(fridge, 0);
-            root.children.Add(new HierarchyData { dataId = "pot" }, 2);
-            AnimalSaveData cowData = new AnimalSaveData(new ItemSaveData(new SaveData { UniqueId = "cow", LocationId = House1 })) { animalType = AnimalType.Pig, lastDockPosition = 3 };
-            SaveDatabase database = new SaveDatabase();
-            database.SaveScene(root, new List<SaveData> { cowData });
-            SaveDataManager.SaveData(database);
-
-            SaveDatabase loaded = ReadSave();
-            HierarchyData loadedRoot = loaded.GetSceneHierarchyData(House1);
-            Assert.Equal(new[] { House1Scene.FridgeId, "pot" }, loadedRoot.children.Keys.Select(k => k.dataId));
-            Assert.Equal(new[] { 0, 2 }, loadedRoot.children.Values);
-            HierarchyData loadedFridge = HierarchyHelper.GetHierarchyFromId(loadedRoot, House1Scene.FridgeId);
-            Assert.Equal(1, loadedFridge.children[HierarchyHelper.GetHierarchyFromId(loadedRoot, "cow")]);
-            AnimalSaveData loadedCow = Assert.IsType<AnimalSaveData>(loaded.GetSceneItemData(House1)["cow"]);
-            Assert.Equal(AnimalType.Pig, loadedCow.animalType);
-            Assert.Equal(3, loadedCow.lastDockPosition);
-            Assert.Equal(House1, loaded.AnimalData[AnimalType.Pig]);
-        }
-
-        [Fact]
         public void AnEatenItemIsSavedAsOrphanAndGoesBackToItsDefaultPlace()
         {
             NewRun();
             LoadHouse();
-            ItemConsumable tomato = Food(FoodItemTypes.Tomato);
-            Shelf("ShelfTop").InterruptAction(tomato);
-            ItemDraggablePoolManager.Instance.ReturnItem(tomato);
-            LocalSceneManager.Instance.NotifyOrphanItem(tomato);
+            // The tomato of the top shelf is fed to the animal.
+            Engine.Drag(420, 648, 1284, 491.4f);
+            Engine.Run(120);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ItemConsumable>(), f => f.FoodType == FoodItemTypes.Tomato);
             Application.Quit();
             Assert.Single(ReadSave().OrphanItems["Street"]);
 

@@ -16,11 +16,6 @@ namespace DRATEREX.Starter2.Core
         [SerializeField] private float duration = 2f;
         private bool isPlaying;
 
-        public bool IsPlaying
-        {
-            get { return isPlaying; }
-        }
-
         public void Initialize()
         {
             if (intro != null)

@@ -26,7 +26,7 @@ namespace DRATEREX.Town.Street
 
     private Tweener tweenerMoney;
 
-    public override void OnDestroy()
+    protected override void OnDestroy()
     {
       base.OnDestroy();
       if (tweenerMoney != null)

@@ -37,7 +37,7 @@ namespace DRATEREX.Town.Street
     /// <summary>
     /// Kills every running belt tween so none runs after the area is gone.
     /// </summary>
-    public override void OnDestroy()
+    protected override void OnDestroy()
     {
       base.OnDestroy();
       foreach (Tweener tweener in listTweener)

@@ -34,7 +34,7 @@ namespace DRATEREX.Town.Street
         private bool isTweening;
         private Tweener openCloseTweener;
 
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
 
@@ -142,30 +142,6 @@ namespace DRATEREX.Town.Street
             if (totalPrice >= 10)
             {
                 totalPrice = 9.99f;
-            }
-        }
-
-        /// <summary>
-        /// Takes back what AddItemPrice added for the item and the items it holds.
-        /// </summary>
-        public void RemoveItemPrice(ItemDraggable item)
-        {
-            foreach (var area in item.GetSaveableAreas())
-            {
-                foreach (var obj in area.PossessedObjects)
-                {
-                    if (obj is ItemDraggable)
-                    {
-                        RemoveItemPrice(obj as ItemDraggable);
-                    }
-                }
-            }
-
-            float price;
-            if (dicPrice.TryGetValue(item.UniqueDataID, out price))
-            {
-                totalPrice = Mathf.Max(0f, totalPrice - price);
-                UpdatePrice();
             }
         }
 

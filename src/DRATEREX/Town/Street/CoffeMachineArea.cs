@@ -34,7 +34,7 @@ namespace DRATEREX.Town.Street
 
         private Tweener shakeTweener;
 
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
 

@@ -18,11 +18,6 @@ namespace DRATEREX.Town.Street
 
         private bool isLocked;
 
-        public bool IsLocked
-        {
-            get { return isLocked; }
-        }
-
         public void Lock()
         {
             isLocked = true;

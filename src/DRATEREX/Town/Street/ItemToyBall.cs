@@ -18,11 +18,6 @@ namespace DRATEREX.Town.Street
 
         private bool isClicked;
 
-        public bool IsClicked
-        {
-            get { return isClicked; }
-        }
-
         public void OnClick()
         {
             if (isClicked)

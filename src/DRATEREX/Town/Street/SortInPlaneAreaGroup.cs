@@ -22,7 +22,7 @@ namespace DRATEREX.Town.Street
         /// <summary>
         /// Only defers to the base class.
         /// </summary>
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
         }

@@ -41,7 +41,7 @@ namespace DRATEREX.Town.Street
                 SwimToRandomPosition();
             }
         }
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
             if (swimTween!=null&&swimTween.IsActive())

@@ -22,7 +22,7 @@ namespace DRATEREX.Town.Street
         /// <summary>
         /// Kill the tween so its callback does not run on a destroyed object.
         /// </summary>
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
             if (tween != null)

@@ -52,7 +52,7 @@ namespace DRATEREX.Town.Street
             }
         }
 
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
 

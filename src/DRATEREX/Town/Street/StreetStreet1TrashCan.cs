@@ -16,7 +16,7 @@ namespace DRATEREX.Town.Street
 
     private Tweener moveTweener;
 
-    public override void OnDestroy()
+    protected override void OnDestroy()
     {
       base.OnDestroy();
       if (moveTweener != null && moveTweener.IsPlaying())

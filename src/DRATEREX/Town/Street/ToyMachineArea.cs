@@ -48,7 +48,7 @@ namespace DRATEREX.Town.Street
             LocalSceneManager.Instance.OnSceneInitialized += ArrangCandy;
         }
 
-        public override void OnDestroy()
+        protected override void OnDestroy()
         {
             base.OnDestroy();
             if (sequence != null && sequence.IsPlaying())
