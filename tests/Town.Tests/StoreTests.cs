@@ -40,6 +40,11 @@ namespace Town.Tests
 
         public StoreTests()
         {
+            StartApp();
+        }
+
+        private void StartApp()
+        {
             // The overlay and CPDeluxe keep their set-up in statics for the app's life: each test is a fresh start.
             SetStatic(typeof(IAP), "_iapInputProcessor", null);
             SetStatic(typeof(IAP), "_logger", null);
@@ -63,7 +68,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J18_SampleSetsUpTheStoreOpensAtStartAndAPurchasePastTheGateFailsUnpaid()
+        public void J18_SampleSetsUpTheStoreOpensAtStartAndAPurchasePastTheGateFailsUnpaidAndStaysOwnedWhenPaid()
         {
             StartSampleAndStore(RuntimePlatform.Android);
             Engine.ClickGUI("Show Starter");
@@ -87,6 +92,22 @@ namespace Town.Tests
             Assert.False(Tile(store, School).GreyedOut);
             Assert.False(Object.FindObjectOfType<Popup>(true).gameObject.activeSelf);
             Assert.True(store.GetComponent<GraphicRaycaster>().enabled);
+
+            // Paid, the purchase goes through; the next start opens the store with the tile greyed.
+            Billing.SetPaid(School);
+            Click(BuyButton(store, School));
+            AnswerGate(true);
+            Engine.Run(5);
+            Assert.True(Tile(store, School).GreyedOut);
+            Assert.Equal(0, Engine.ExceptionCount);
+            NewRun();
+            StartApp();
+            Billing.SetPaid(School);
+            StartSampleAndStore(RuntimePlatform.Android);
+            IAP.ShowStoreUI(IAP.SplashscreenAccessPoint);
+            store = Object.FindObjectOfType<UnityStoreUI>();
+            Assert.True(Tile(store, School).GreyedOut);
+            Assert.Equal("$1.99", Tile(store, School).BuyButton.ButtonData.LabelData.Text);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -62,5 +62,10 @@ namespace IxlaZo.Base
         {
             _isBought = isBought;
         }
+
+        public void SetItemPrice(string price)
+        {
+            _price = price;
+        }
     }
 }

@@ -10,8 +10,8 @@ namespace IxlaZo.Base
 {
     /// <summary>
     /// The billing layer under the overlay: sets up the store of the platform, buys and restores
-    /// through it and keeps the bought items in a cache file, so they count as bought before the
-    /// store is set up again.
+    /// through it and keeps the bought items, with the store's prices, in a cache file, so they count
+    /// as bought before the store is set up again.
     /// </summary>
     public class IAPBase
     {
@@ -113,6 +113,14 @@ namespace IxlaZo.Base
         private void Store_OnSetupSucceeded()
         {
             _isSetup = true;
+            foreach (BaseItemData product in _store.GetProducts())
+            {
+                BaseItemData item = _itemDatabase.GetItem(product.ID);
+                if (item != null)
+                {
+                    item.SetItemPrice(product.ItemPrice);
+                }
+            }
             List<BaseItemData> boughtProducts = _store.GetBoughtProducts();
             foreach (BaseItemData product in boughtProducts)
             {

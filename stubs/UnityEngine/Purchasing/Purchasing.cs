@@ -1,11 +1,13 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service, so it answers unpaid:
-// initialising reports the configured products with no receipt, a purchase fails (user
-// cancelled) and Apple's restore answers false. Only a test's own call StandIn.Billing.SetPaid
+// initialising reports the configured products with no receipt and with the prices of the game's
+// catalogue (Resources/IAP/jsonEnglish.json, as the store's console lists them), a purchase fails
+// (user cancelled) and Apple's restore answers false. Only a test's own call StandIn.Billing.SetPaid
 // gives a product a receipt (and lets its purchase go through). Answers arrive on a later frame,
 // as the store's do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine.Purchasing
@@ -158,7 +160,14 @@ namespace UnityEngine.Purchasing
             internal Store(IStoreListener listener, ConfigurationBuilder builder)
             {
                 _listener = listener;
-                products = new ProductCollection(builder.products.Select(d => new Product(d, true) { receipt = Billing.ReceiptOf(d.id) }).ToArray());
+                products = new ProductCollection(builder.products.Select(d => new Product(d, true) { receipt = Billing.ReceiptOf(d.id), metadata = { localizedPriceString = PriceOf(d.id) } }).ToArray());
+            }
+
+            private static string PriceOf(string productId)
+            {
+                TextAsset catalogue = Resources.Load<TextAsset>("IAP/jsonEnglish");
+                JToken item = catalogue == null ? null : JObject.Parse(catalogue.text)["BackendItemDatas"]?.FirstOrDefault(i => (string)i["ID"] == productId);
+                return item == null ? "" : (string)item["Price"];
             }
 
             public ProductCollection products { get; }
