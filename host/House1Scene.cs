@@ -191,9 +191,9 @@ namespace TownHost
             Engine.Set(dock, "ownedAdditionalInitializeables", new List<GameObject> { buttonObject });
         }
 
-        private static ActionAreaAttachSlot Shelf(GameObject fridge, string name, float height)
+        public static ActionAreaAttachSlot Shelf(GameObject owner, string name, float height)
         {
-            GameObject shelf = Engine.CreateChild(fridge, name, new Vector3(0f, height, 0f));
+            GameObject shelf = Engine.CreateChild(owner, name, new Vector3(0f, height, 0f));
             ActionAreaAttachSlot slot = shelf.AddComponent<ActionAreaAttachSlot>();
             Engine.Set(slot, "areaCollider", Box(shelf, 2f, 1.2f, 0f, 0f));
             Engine.Set(slot, "acceptedItemFilterType", 0x01);

@@ -32,7 +32,7 @@ namespace TownHost
             Engine.Set(sceneManager, "ownedAreas", new List<ActionArea> { floorArea });
 
             BuildSceneDoor(floor, "HouseDoor", new Vector3(-6f, 0f, 0f), StreetScenes.HOUSE_1);
-            GameObject cupboard = BuildCupboard(root, new Vector3(-2f, -1f, 0f));
+            GameObject cupboard = BuildCupboard(floor, new Vector3(-2f, 2.5f, 0f));
             GameObject slidingDoor = BuildSlidingDoor(root, new Vector3(2f, -1f, 0f));
             GameObject[] shopEntranceTaps = BuildShopEntrance(root, new Vector3(6f, -1f, 0f));
             Engine.Set(sceneManager, "ownedAdditionalInitializeables", new List<GameObject> { cupboard, slidingDoor, shopEntranceTaps[0], shopEntranceTaps[1] });
@@ -62,16 +62,18 @@ namespace TownHost
         }
 
         /// <summary>
-        /// A cupboard whose shelf takes items only while its door (DoorMechanism) is open; a tap
-        /// toggles the door.
+        /// A cupboard on the sidewalk whose shelf takes items only while its door (DoorMechanism) is
+        /// open; a tap toggles the door. Like House1's fridge, it is a static saveable object that
+        /// owns its shelf, so the sidewalk initializes it and the shelf's items are saved.
         /// </summary>
-        private static GameObject BuildCupboard(GameObject root, Vector3 position)
+        private static GameObject BuildCupboard(GameObject floor, Vector3 localPosition)
         {
-            GameObject cupboard = Engine.CreateChild(root, "Cupboard", position);
+            GameObject cupboard = Engine.CreateChild(floor, "Cupboard", localPosition);
+            SaveableObjectStatic cupboardObject = cupboard.AddComponent<SaveableObjectStatic>();
+            Engine.Set(cupboardObject, "staticDataID", "10700-2");
             DoorMechanism door = cupboard.AddComponent<DoorMechanism>();
-            GameObject shelf = Engine.CreateChild(cupboard, "Shelf", Vector3.zero);
-            ActionAreaAttachSlot shelfArea = shelf.AddComponent<ActionAreaAttachSlot>();
-            Engine.Set(shelfArea, "areaCollider", Box(shelf, 1.5f, 1f));
+            ActionAreaAttachSlot shelfArea = House1Scene.Shelf(cupboard, "Shelf", 0f);
+            Engine.Set(cupboardObject, "ownedAreas", new List<ActionArea> { shelfArea });
             Engine.Set(door, "disabledAreasWhenClosed", new ActionArea[] { shelfArea });
             Engine.Set(door, "animation", Animator(cupboard, "CupboardDoor", 4));
             Engine.Set(door, "openSound", "CupboardOpen");

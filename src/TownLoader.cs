@@ -1,9 +1,11 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Changes the scene: the scene left is saved and its dynamic items go back to the pool, the new
-/// scene is loaded by name, and once loaded its LocalSceneManager builds it from the saved data.
+/// scene is loaded by name, and a frame after it is loaded its LocalSceneManager builds it from the
+/// saved data.
 /// </summary>
 public static class TownLoader
 {
@@ -47,7 +49,7 @@ public static class TownLoader
             return;
         }
         isLoading = true;
-        operation.completed += loaded => InitializeScene(sceneName);
+        operation.completed += loaded => LinkerGameGlobalManager.Instance.StartCoroutine(InitializeSceneNextFrame(sceneName));
 
         // The scene left stays until the load ends, so it is saved and emptied now.
         LocalSceneManager current = Object.FindObjectOfType<LocalSceneManager>();
@@ -62,6 +64,17 @@ public static class TownLoader
                 current.CleanDynamicItems();
             }
         }
+    }
+
+    /// <summary>
+    /// What the scene left destroyed goes only at the end of the frame (such as the dock's
+    /// DPScrollViewChild on an animal carried over, whose OnDestroy would undo the new dock's set-up),
+    /// so the new scene is built a frame later.
+    /// </summary>
+    private static IEnumerator InitializeSceneNextFrame(string sceneName)
+    {
+        yield return null;
+        InitializeScene(sceneName);
     }
 
     private static void InitializeScene(string sceneName)

@@ -50,7 +50,15 @@ namespace Town.Tests
 
             TownLoader.LoadSceneWithId(10700);
             Assert.True(Engine.RunUntil(() => !TownLoader.IsLoading(), 5f));
-            Engine.Run(5);
+            Engine.Run(60);
+            Assert.Same(DockArea(), AreaOf(Cow()));
+
+            // A downward drag on the docked animal leaves it docked there too.
+            Engine.Tap(DockButtonX, DockButtonY);
+            Engine.Run(60);
+            Vector2 cow = Pixel(Cow().transform.position + new Vector3(0f, 0.3f, 0f));
+            Engine.Drag(cow.x, cow.y, cow.x, 300);
+            Engine.Run(60);
             Assert.Same(DockArea(), AreaOf(Cow()));
             Assert.Equal(0, Engine.ExceptionCount);
         }

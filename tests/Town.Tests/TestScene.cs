@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -30,6 +31,9 @@ namespace Town.Tests
             Environment.SetEnvironmentVariable(DPApplicationLinkerManager.SharedPathSetting, null);
             SaveDataManager.LoadData(true);
             ItemDraggablePoolManager.Instance.DestroyInstance();
+            // A scene change that the last run left half done (its scene is set up a frame after
+            // the load) is not under way in a new process.
+            typeof(TownLoader).GetField("isLoading", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         }
 
         public void Dispose()

@@ -69,6 +69,9 @@ namespace Town.Tests
         [Fact]
         public void HouseDoorOpensThenEntersTheStreetWhoseDoorsToggleAndLeadBack()
         {
+            // A tomato that an earlier run left on the sidewalk of Street1.
+            ConsumeableSaveData tomato = new ConsumeableSaveData(new ItemSaveData(new SaveData { UniqueId = "tomato", LocationId = 10700 }) { ItemId = House1Scene.TomatoItemId }) { foodType = FoodItemTypes.Tomato };
+            SaveDataManager.LoadData().SaveScene(new HierarchyData { dataId = "10700", children = { { new HierarchyData { dataId = "tomato" }, 0 } } }, new System.Collections.Generic.List<SaveData> { tomato });
             TownLoader.LoadSceneWithId(LinkerGameGlobalManager.MainSceneId);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "House1", 5f));
             Engine.Run(5);
@@ -84,6 +87,11 @@ namespace Town.Tests
             Assert.False(shelf.IsAreaEnabled());
             TapOn(GameObject.Find("Cupboard").transform.Find("TouchArea"));
             Assert.True(shelf.IsAreaEnabled());
+            Vector3 from = Camera.main.WorldToScreenPoint(GameObject.Find("Tomato(Clone)").transform.position + new Vector3(0f, 0.5f, 0f));
+            Vector3 to = Camera.main.WorldToScreenPoint(shelf.transform.position);
+            Engine.Drag(from.x, from.y, to.x, to.y);
+            Engine.Run(60);
+            Assert.Equal("Shelf", GameObject.Find("Tomato(Clone)").transform.parent.name);
 
             Transform leftLeaf = GameObject.Find("LeafLeft").transform;
             TapOn(GameObject.Find("SlidingDoor").transform.Find("TouchArea"));
@@ -100,6 +108,15 @@ namespace Town.Tests
             Engine.Run(30);
             TapOn("Entrance");
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "House1", 5f));
+
+            // Back in Street1, the tomato is still on the cupboard's shelf.
+            Engine.Run(5);
+            TapOn("DoorClosed");
+            Engine.Run(30);
+            TapOn("Entrance");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == SecondScene.Name, 5f));
+            Engine.Run(5);
+            Assert.Equal("Shelf", GameObject.Find("Tomato(Clone)").transform.parent.name);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
