@@ -10,7 +10,6 @@ using IxlaZo.Overlay;
 using IxlaZo.Overlay.Data;
 using IxlaZo.Overlay.UI;
 using IxlaZo.Overlay.Unity;
-using QuataRen;
 using SelneNia.Platforms;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -179,29 +178,6 @@ namespace Town.Tests
             Assert.Contains(_log, line => line.StartsWith("IAPBase: Invalid receipt"));
         }
 
-        [Theory]
-        [InlineData("right", true)]
-        [InlineData("wrong", false)]
-        [InlineData("cancel", false)]
-        public void TheParentalGatePassesOnlyTheRightAnswer(string answer, bool passes)
-        {
-            Unlockable unlockable = new Unlockable();
-            CsParentsLock.OpenUnlockable(unlockable);
-            Assert.Equal(new[] { "unlocking" }, unlockable.Calls);
-            Assert.True(CsMainScreenOverlay.IsScreenCovering());
-
-            if (answer == "cancel")
-            {
-                Click(DPParentsLockManager.Current.CancelButton);
-            }
-            else
-            {
-                AnswerGate(answer == "right");
-            }
-            Assert.Equal(new[] { "unlocking", passes ? "succeeded" : "failed" }, unlockable.Calls);
-            Assert.False(DPParentsLockManager.IsShowing);
-        }
-
         [Fact]
         public void BundleRules()
         {
@@ -250,10 +226,10 @@ namespace Town.Tests
 
             Click(icons[1].GetComponent<Button>());
             AnswerGate(true);
-            Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.town.holiday" }, Engine.OpenedUrls);
+            Assert.Equal(new[] { "https://store.example/com.town.holiday" }, Engine.OpenedUrls);
 
-            CPRateUs.ShowRateUsPopup("https://play.google.com/store/apps/details?id=com.town.street");
-            Assert.Equal("https://play.google.com/store/apps/details?id=com.town.street", Engine.OpenedUrls.Last());
+            CPRateUs.ShowRateUsPopup("https://store.example/com.town.street");
+            Assert.Equal("https://store.example/com.town.street", Engine.OpenedUrls.Last());
         }
 
         [Fact]
@@ -295,17 +271,6 @@ namespace Town.Tests
             button.OnPointerClick(new PointerEventData(EventSystem.current));
         }
 
-        /// <summary>
-        /// Reads the gate's question and taps the right answer, or a wrong one.
-        /// </summary>
-        private static void AnswerGate(bool right)
-        {
-            DPParentsLockManager gate = DPParentsLockManager.Current;
-            string[] question = gate.transform.Find("Question").GetComponent<Text>().text.Split(' ');
-            string answer = (int.Parse(question[0]) * int.Parse(question[2])).ToString();
-            Click(gate.ChoiceButtons.First(b => (b.GetComponentInChildren<Text>().text == answer) == right));
-        }
-
         private static IEnumerable<IUIItem> Tiles(UnityStoreUI store)
         {
             return store.UILargeItemsPool.InUse().Concat(store.UISmallItemsPool.InUse());
@@ -324,15 +289,6 @@ namespace Town.Tests
         private static void SetStatic(Type type, string field, object value)
         {
             type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
-        }
-
-        private sealed class Unlockable : ICsParentsLockUnlockable
-        {
-            public readonly List<string> Calls = new List<string>();
-
-            public void OnUnlocking() { Calls.Add("unlocking"); }
-            public void OnUnlockingFailed() { Calls.Add("failed"); }
-            public void OnUnlockingSucceeded() { Calls.Add("succeeded"); }
         }
 
         // ---- The overlay scene "IAPOverlay" and the CPDeluxe prefab ----

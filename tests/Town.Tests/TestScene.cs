@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using DRATEREX.DPParentsLock;
+using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -30,6 +34,19 @@ namespace Town.Tests
             Environment.SetEnvironmentVariable(DPApplicationLinkerManager.SharedPathSetting, null);
             SaveDataManager.LoadData(true);
             ItemDraggablePoolManager.Instance.DestroyInstance();
+        }
+
+        /// <summary>
+        /// Reads the open parental gate's question and taps the right answer, or a wrong one, then
+        /// lets the frame end.
+        /// </summary>
+        protected static void AnswerGate(bool right)
+        {
+            Transform gate = UnityEngine.Object.FindObjectOfType<DPParentsLockManager>().transform;
+            string[] question = gate.Find("Question").GetComponent<Text>().text.Split(' ');
+            string answer = (int.Parse(question[0]) * int.Parse(question[2])).ToString();
+            gate.GetComponentsInChildren<Button>().First(b => b.name.StartsWith("Choice") && (b.GetComponentInChildren<Text>().text == answer) == right).onClick.Invoke();
+            Engine.Step();
         }
 
         public void Dispose()

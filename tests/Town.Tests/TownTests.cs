@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using DRATEREX.DPParentsLock;
 using DRATEREX.Town.Street;
 using TownHost;
@@ -15,16 +14,13 @@ namespace Town.Tests
     public class TownTests : TestScene, IDisposable
     {
         private const string MallApp = "townmall://";
-        private const string HolidayStoreLink = "https://store.example/holiday";
+        private const string HolidayStoreLink = "https://store.example/android/com.town.holiday";
 
         private readonly string installedApps = Environment.GetEnvironmentVariable(DPApplicationLinkerManager.InstalledAppsSetting);
-        private readonly string remoteSettings = Environment.GetEnvironmentVariable("TOWN_REMOTE_SETTINGS");
 
         void IDisposable.Dispose()
         {
             Environment.SetEnvironmentVariable(DPApplicationLinkerManager.InstalledAppsSetting, installedApps);
-            Environment.SetEnvironmentVariable("TOWN_REMOTE_SETTINGS", remoteSettings);
-            RemoteSettings.ForceUpdate();
             Dispose();
         }
 
@@ -104,7 +100,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void HubOpensAnInstalledGameAndSendsAnotherToItsStoreBehindTheGate()
+        public void HubOpensAnInstalledGameSendsAnotherToItsStoreBehindTheGateAndItsOwnPortalLoadsHouse1()
         {
             LoadHub();
 
@@ -118,6 +114,12 @@ namespace Town.Tests
             Assert.True(Engine.RunUntil(() => Engine.OpenedUrls.Contains(MallApp), 3f));
             Assert.Equal(5f, Camera.main.orthographicSize, 2);
             Assert.False(DPParentsLockManager.IsShowing);
+
+            // Back from the other game, the running game's portal zooms in and loads its main scene.
+            Engine.Focus(false);
+            Engine.Focus(true);
+            TapOn("StreetPortal");
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "House1", 3f));
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
@@ -131,19 +133,13 @@ namespace Town.Tests
             Assert.False(DPParentsLockManager.IsShowing);
 
             TapOn("HolidayPortal");
-            DPParentsLockManager.Current.CancelButton.onClick.Invoke();
+            UnityEngine.Object.FindObjectOfType<DPParentsLockManager>().transform.Find("Cancel").GetComponent<Button>().onClick.Invoke();
             Assert.Empty(Engine.OpenedUrls);
         }
 
         private void LoadHub()
         {
             Environment.SetEnvironmentVariable(DPApplicationLinkerManager.InstalledAppsSetting, MallApp);
-            string settings = Path.Combine(DataPath, "remotesettings.json");
-            Directory.CreateDirectory(DataPath);
-            File.WriteAllText(settings, "{ \"StoreLink_Holiday_" + Application.platform + "\": \"" + HolidayStoreLink + "\" }");
-            Environment.SetEnvironmentVariable("TOWN_REMOTE_SETTINGS", settings);
-            RemoteSettings.ForceUpdate();
-
             Engine.RegisterScene(TownHubScene.Name, 5, scene => TownHubScene.Build());
             SceneManager.LoadScene(TownHubScene.Name);
             Engine.Run(2);
@@ -163,21 +159,6 @@ namespace Town.Tests
         {
             Vector3 screen = Camera.main.WorldToScreenPoint(target.position);
             Engine.Tap(screen.x, screen.y);
-        }
-
-        private static void AnswerGate(bool right)
-        {
-            DPParentsLockManager gate = DPParentsLockManager.Current;
-            string[] factors = gate.transform.Find("Question").GetComponent<Text>().text.Split(' ');
-            string answer = (int.Parse(factors[0]) * int.Parse(factors[2])).ToString();
-            foreach (Button choice in gate.ChoiceButtons)
-            {
-                if ((choice.GetComponentInChildren<Text>().text == answer) == right)
-                {
-                    choice.onClick.Invoke();
-                    return;
-                }
-            }
         }
     }
 }

@@ -19,22 +19,10 @@ namespace DRATEREX.DPParentsLock
         private readonly List<Action<bool>> _callbacks = new List<Action<bool>>();
         private int _answer;
 
-        /// <summary>
-        /// The open gate, or null when none is shown.
-        /// </summary>
-        public static DPParentsLockManager Current
-        {
-            get { return _current; }
-        }
-
         public static bool IsShowing
         {
             get { return _current != null; }
         }
-
-        public Button[] ChoiceButtons { get; private set; }
-
-        public Button CancelButton { get; private set; }
 
         /// <summary>
         /// Shows the gate; the callback gets true only when the question is answered right. In
@@ -75,16 +63,14 @@ namespace DRATEREX.DPParentsLock
                     choices.Insert(UnityEngine.Random.Range(0, choices.Count + 1), wrong);
                 }
             }
-            ChoiceButtons = new Button[ChoiceCount];
             for (int i = 0; i < ChoiceCount; i++)
             {
                 int choice = choices[i];
                 float offset = (i - 1) * 200f;
-                ChoiceButtons[i] = CreateButton("Choice" + i, choice.ToString(), isPortrait ? new Vector2(0f, -offset) : new Vector2(offset, 0f));
-                ChoiceButtons[i].onClick.AddListener(() => Answer(choice));
+                CreateButton("Choice" + i, choice.ToString(), isPortrait ? new Vector2(0f, -offset) : new Vector2(offset, 0f))
+                    .onClick.AddListener(() => Answer(choice));
             }
-            CancelButton = CreateButton("Cancel", "X", new Vector2(300f, 250f));
-            CancelButton.onClick.AddListener(Cancel);
+            CreateButton("Cancel", "X", new Vector2(300f, 250f)).onClick.AddListener(Cancel);
         }
 
         private T CreateChild<T>(string childName, Vector2 position) where T : Component

@@ -110,7 +110,7 @@ namespace DRATEREX.Town.Core
 
         private void OnPortalTouched(DPRaycastHit hit)
         {
-            // Tapping the portal of the running game does nothing.
+            // The portal of the running game zooms in and loads its main scene.
             if (targetGame != LinkerGameGlobalManager.GameName)
             {
                 var url = TownApplicationLinkerHelper.GetAppURL(targetGame);
@@ -126,6 +126,10 @@ namespace DRATEREX.Town.Core
                 {
                     TryOpenGame();
                 }
+            }
+            else
+            {
+                StartPortalSequence();
             }
         }
 
