@@ -1,7 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using DRATEREX.DPParentsLock;
+using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +38,19 @@ namespace Town.Tests
             // A scene change that the last run left half done (its scene is set up a frame after
             // the load) is not under way in a new process.
             typeof(TownLoader).GetField("isLoading", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        }
+
+        /// <summary>
+        /// Reads the open parental gate's question and taps the right answer, or a wrong one, then
+        /// lets the frame end.
+        /// </summary>
+        protected static void AnswerGate(bool right)
+        {
+            Transform gate = UnityEngine.Object.FindObjectOfType<DPParentsLockManager>().transform;
+            string[] question = gate.Find("Question").GetComponent<Text>().text.Split(' ');
+            string answer = (int.Parse(question[0]) * int.Parse(question[2])).ToString();
+            gate.GetComponentsInChildren<Button>().First(b => b.name.StartsWith("Choice") && (b.GetComponentInChildren<Text>().text == answer) == right).onClick.Invoke();
+            Engine.Step();
         }
 
         public void Dispose()
