@@ -160,13 +160,14 @@ namespace UnityEngine.Purchasing
             internal Store(IStoreListener listener, ConfigurationBuilder builder)
             {
                 _listener = listener;
-                products = new ProductCollection(builder.products.Select(d => new Product(d, true) { receipt = Billing.ReceiptOf(d.id), metadata = { localizedPriceString = PriceOf(d.id) } }).ToArray());
+                TextAsset catalogue = Resources.Load<TextAsset>("IAP/jsonEnglish");
+                JToken[] items = catalogue == null ? new JToken[0] : JObject.Parse(catalogue.text)["BackendItemDatas"]?.ToArray() ?? new JToken[0];
+                products = new ProductCollection(builder.products.Select(d => new Product(d, true) { receipt = Billing.ReceiptOf(d.id), metadata = { localizedPriceString = PriceOf(items, d.id) } }).ToArray());
             }
 
-            private static string PriceOf(string productId)
+            private static string PriceOf(JToken[] catalogueItems, string productId)
             {
-                TextAsset catalogue = Resources.Load<TextAsset>("IAP/jsonEnglish");
-                JToken item = catalogue == null ? null : JObject.Parse(catalogue.text)["BackendItemDatas"]?.FirstOrDefault(i => (string)i["ID"] == productId);
+                JToken item = catalogueItems.FirstOrDefault(i => (string)i["ID"] == productId);
                 return item == null ? "" : (string)item["Price"];
             }
 
