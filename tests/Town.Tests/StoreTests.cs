@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DRATEREX.CPDeluxe.Core;
 using DRATEREX.CrossPromotion;
 using DRATEREX.DPParentsLock;
@@ -305,11 +304,6 @@ namespace Town.Tests
         private static Button BuyButton(UnityStoreUI store, string id)
         {
             return ((MonoBehaviour)Tile(store, id).BuyButton).GetComponent<Button>();
-        }
-
-        private static void SetStatic(Type type, string field, object value)
-        {
-            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
         }
 
         // ---- The overlay scene "IAPOverlay" and the CPDeluxe prefab ----

@@ -37,7 +37,12 @@ namespace Town.Tests
             ItemDraggablePoolManager.Instance.DestroyInstance();
             // A scene change that the last run left half done (its scene is set up a frame after
             // the load) is not under way in a new process.
-            typeof(TownLoader).GetField("isLoading", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            SetStatic(typeof(TownLoader), "isLoading", false);
+        }
+
+        protected static void SetStatic(Type type, string field, object value)
+        {
+            type.GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
         }
 
         /// <summary>
