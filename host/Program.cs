@@ -8,7 +8,7 @@ namespace TownHost
 {
     /// <summary>
     /// Starts the game as the Unity player would: loads the first scene, runs the frames and reads
-    /// commands from standard input (frames N, tap X Y, drag X1 Y1 X2 Y2, show, quit). The game's log goes to standard output.
+    /// commands from standard input (frames N, tap X Y, drag X1 Y1 X2 Y2 [X3 Y3 ...], show, quit). The game's log goes to standard output.
     /// </summary>
     public static class Program
     {
@@ -35,7 +35,7 @@ namespace TownHost
                         Engine.Tap(Number(words, 1), Number(words, 2));
                         break;
                     case "drag":
-                        Engine.Drag(Number(words, 1), Number(words, 2), Number(words, 3), Number(words, 4));
+                        Drag(words);
                         break;
                     case "show":
                         Show();
@@ -44,7 +44,7 @@ namespace TownHost
                         Application.Quit();
                         break;
                     default:
-                        Console.WriteLine("Unknown command: " + words[0] + " (frames N, tap X Y, drag X1 Y1 X2 Y2, show, quit)");
+                        Console.WriteLine("Unknown command: " + words[0] + " (frames N, tap X Y, drag X1 Y1 X2 Y2 [X3 Y3 ...], show, quit)");
                         break;
                 }
             }
@@ -55,6 +55,26 @@ namespace TownHost
         private static float Number(string[] words, int index)
         {
             return float.Parse(words[index], CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>One touch through each point in turn, ten frames a leg, lifted at the last point.</summary>
+        private static void Drag(string[] words)
+        {
+            Vector2 from = new Vector2(Number(words, 1), Number(words, 2));
+            Engine.TouchDown(0, from);
+            Engine.Step();
+            for (int p = 3; p + 1 < words.Length; p += 2)
+            {
+                Vector2 to = new Vector2(Number(words, p), Number(words, p + 1));
+                for (int i = 1; i <= 10; i++)
+                {
+                    Engine.TouchMove(0, Vector2.Lerp(from, to, i / 10f));
+                    Engine.Step();
+                }
+                from = to;
+            }
+            Engine.TouchUp(0, from);
+            Engine.Step();
         }
 
         private static void Show()
