@@ -60,21 +60,12 @@ namespace TownHost
         /// <summary>One touch through each point in turn, ten frames a leg, lifted at the last point.</summary>
         private static void Drag(string[] words)
         {
-            Vector2 from = new Vector2(Number(words, 1), Number(words, 2));
-            Engine.TouchDown(0, from);
-            Engine.Step();
-            for (int p = 3; p + 1 < words.Length; p += 2)
+            Vector2[] points = new Vector2[(words.Length - 1) / 2];
+            for (int i = 0; i < points.Length; i++)
             {
-                Vector2 to = new Vector2(Number(words, p), Number(words, p + 1));
-                for (int i = 1; i <= 10; i++)
-                {
-                    Engine.TouchMove(0, Vector2.Lerp(from, to, i / 10f));
-                    Engine.Step();
-                }
-                from = to;
+                points[i] = new Vector2(Number(words, 1 + 2 * i), Number(words, 2 + 2 * i));
             }
-            Engine.TouchUp(0, from);
-            Engine.Step();
+            Engine.DragThrough(10, 0, points);
         }
 
         private static void Show()

@@ -43,15 +43,23 @@ namespace UnityEngine.StandIn
         /// <summary>A finger goes down, moves over the given number of frames in even steps, and lifts.</summary>
         public static void Drag(float x1, float y1, float x2, float y2, int frames = 10, int fingerId = 0)
         {
-            Vector2 from = new Vector2(x1, y1), to = new Vector2(x2, y2);
-            TouchDown(fingerId, from);
+            DragThrough(frames, fingerId, new Vector2(x1, y1), new Vector2(x2, y2));
+        }
+
+        /// <summary>A finger goes down at the first point, moves through each next point in turn over the given number of frames a leg, and lifts at the last.</summary>
+        public static void DragThrough(int frames, int fingerId, params Vector2[] points)
+        {
+            TouchDown(fingerId, points[0]);
             Step();
-            for (int i = 1; i <= frames; i++)
+            for (int leg = 1; leg < points.Length; leg++)
             {
-                TouchMove(fingerId, Vector2.Lerp(from, to, (float)i / Mathf.Max(1, frames)));
-                Step();
+                for (int i = 1; i <= frames; i++)
+                {
+                    TouchMove(fingerId, Vector2.Lerp(points[leg - 1], points[leg], (float)i / Mathf.Max(1, frames)));
+                    Step();
+                }
             }
-            TouchUp(fingerId, to);
+            TouchUp(fingerId, points[points.Length - 1]);
             Step();
         }
     }
