@@ -450,7 +450,7 @@ public class ActionAreaAttach : ActionArea
             if (itemBaseSortingLayerValue < baseSortingLayerValue || (itemBaseSortingLayerValue == baseSortingLayerValue && itemOrderInLayerValue <= lastOrderInLayer))
             {
                 ++lastOrderInLayer;
-                listReOrdered[i].SetSortingLayerValueAndOrder(itemBaseSortingLayerValue, lastOrderInLayer);
+                listReOrdered[i].SetSortingLayerValueAndOrder(baseSortingLayerValue, lastOrderInLayer);
             }
             else if (itemBaseSortingLayerValue > baseSortingLayerValue)
             {
