@@ -198,7 +198,7 @@ public class AnimalVisual : MonoBehaviour
         limpManager.SetSize( animal.IsChild );
         // Face SVGs belong to the animal type, so the face is looked up again for the new animal
         // while faceType is kept.
-        SetFace(faceType);
+        face.vectorGraphics = animal.GetFace(faceType);
     }
 
     private void SetCostumeParts()
