@@ -55,7 +55,7 @@ public class CPDeluxeTestTool : MonoBehaviour
         forRemoteSettingsCPDeluxeData = JsonUtility.ToJson(remoteSettingsCPDeluxeDefaultConfig.CPDeluxeDefaultData, false);
 
 
-        if (testDPRemoteSettingsCPDeluxeData)
+        if (!testDPRemoteSettingsCPDeluxeData)
         {
             DRATEREX.CPDeluxe.CPDeluxe.Initialize();
         }

@@ -229,7 +229,7 @@ namespace Town.Tests
             CPDeluxeDefaultConfig config = ScriptableObject.CreateInstance<CPDeluxeDefaultConfig>();
             config.CPDeluxeDefaultData = new CPDeluxeData();
             Engine.Set(tool, "remoteSettingsCPDeluxeDefaultConfig", config);
-            Engine.Set(tool, "testDPRemoteSettingsCPDeluxeData", true);
+            Engine.Set(tool, "testDPRemoteSettingsCPDeluxeData", false);
             Engine.Step();
             Assert.True(CPDeluxe.IsCPDeluxeEnabled);
             Engine.PressKey(KeyCode.T);
