@@ -121,9 +121,14 @@ public sealed class CameraController : SaveableObjectStatic, IInitializeable
 
         CameraSaveData cameraSaveData = data as CameraSaveData;
         // The saved target position becomes the camera position. If the saved index is out of
-        // range, currentFloorLevel is left null.
+        // range, the current floor is kept.
         cameraTransform.position = cameraSaveData.Position;
+        CameraFloorLevel previousFloorLevel = currentFloorLevel;
         floorLevelContainer.TryGetFloor(cameraSaveData.FloorIndex, out currentFloorLevel);
+        if (currentFloorLevel == null)
+        {
+            currentFloorLevel = previousFloorLevel;
+        }
 
         InitializeCameraTarget();
         AlignCameraImmediately();
