@@ -85,6 +85,7 @@ public class CameraControllerNavigationItem
         {
             // The newest item to reach an edge goes to the front. The list is static and shared by
             // all controllers.
+            ItemQueue.Remove(this);
             ItemQueue.Insert(0, this);
         }
     }
