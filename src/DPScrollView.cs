@@ -280,7 +280,7 @@ public class DPScrollView : MonoBehaviour, ICameraBlocker
 
 		float timeDrag = Time.time - touchTime;
 
-		if (timeDrag < 0.2f)
+		if (timeDrag > 0f && timeDrag < 0.2f)
 		{
 			// A flick under 0.2 s uses the whole drag divided by its time instead of the last
 			// frame delta; moving 2 units in 0.1 s gives 2 / 0.1 / 50 = 0.4 per frame.
