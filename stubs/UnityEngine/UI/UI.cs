@@ -35,6 +35,7 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
 
         public int pointerId { get; set; } = -1;
+        public Vector2 position { get; set; }
     }
 
     public abstract class UIBehaviour : MonoBehaviour

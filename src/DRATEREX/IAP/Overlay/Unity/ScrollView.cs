@@ -69,11 +69,13 @@ namespace DRATEREX.IAP.Overlay.Unity
             
             Vector2 touchPosition;
             
-            // On a device the pointer id is used as the touch index, which assumes these two
-            // values match.
+            // On a device the pointer id is matched against the finger id of the active touches.
             if (!Application.isEditor)
             {
-                touchPosition = Input.GetTouch(_touchId).position;
+                if (!TryGetTouchPosition(_touchId, out touchPosition))
+                {
+                    touchPosition = eventData.position;
+                }
             }
             else
             {
@@ -98,8 +100,10 @@ namespace DRATEREX.IAP.Overlay.Unity
             {
                 if (!Application.isEditor)
                 {
-                    var touch = Input.GetTouch(_touchId);
-                    touchPos = touch.position;
+                    if (!TryGetTouchPosition(_touchId, out touchPos))
+                    {
+                        ForceEndDrag();
+                    }
                 }
                 else
                 {
@@ -151,6 +155,22 @@ namespace DRATEREX.IAP.Overlay.Unity
             {
                 _scroller.DoUntouch();
             }
+        }
+
+        private static bool TryGetTouchPosition(int fingerId, out Vector2 position)
+        {
+            for (var index = 0; index < Input.touchCount; index++)
+            {
+                var touch = Input.GetTouch(index);
+                if (touch.fingerId == fingerId)
+                {
+                    position = touch.position;
+                    return true;
+                }
+            }
+
+            position = Vector2.zero;
+            return false;
         }
 
         /// <summary>
