@@ -78,7 +78,8 @@ namespace DRATEREX.Town.Street
 
             // The old outfit is placed only when auto-redirect is on and a real old costume was
             // taken off.
-            if (autoRedirectOldCloth && ChangeOutfit(costume))
+            bool hasOldOutfit = ChangeOutfit(costume);
+            if (autoRedirectOldCloth && hasOldOutfit)
             {
                 TryPlaceOldOutfit(costume);
             }
