@@ -64,6 +64,7 @@ public class StartSceneAnimatorCameraShutter : MonoBehaviour, IInitializeable
 
   public void HideShutterImmediately()
   {
+    TryKillCameraShutterTween();
     UpdateSvgShutterAlpha(0f);
   }
 

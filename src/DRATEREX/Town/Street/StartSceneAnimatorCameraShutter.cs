@@ -93,6 +93,7 @@ namespace DRATEREX.Town.Street
         
         public void HideShutterImmediately()
         {
+            TryKillCameraShutterTween();
             UpdateSvgShutterAlpha(0);
         }
         
