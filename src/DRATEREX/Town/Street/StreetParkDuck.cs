@@ -98,7 +98,7 @@ namespace DRATEREX.Town.Street
 
         /// <summary>
         /// Eating and jumping block state changes; the eating check relies on currentType, which
-        /// PlayEating never sets.
+        /// PlayEating sets.
         /// </summary>
         public bool IsCanChangeState { 
             get
@@ -161,9 +161,9 @@ namespace DRATEREX.Town.Street
             if (swimTween != null&& swimTween.IsPlaying())
             {
                 swimTween.Kill();            
-                // Return time scales with the current tilt; localEulerAngles.z is 0..360, so a
-                // negative tilt such as -3 reads as 357 and takes 357 / 6 = 59.5 s.
-                float time = duckSvgs.transform.localEulerAngles.z/ rockSpeed;
+                // Return time scales with the current tilt; localEulerAngles.z is 0..360, so it is
+                // mapped to the signed angle first, making -3 (read as 357) take 3 / 6 = 0.5 s.
+                float time = Mathf.Abs(Mathf.DeltaAngle(0f, duckSvgs.transform.localEulerAngles.z))/ rockSpeed;
                 swimTween = duckSvgs.DOLocalRotate(Vector3.zero, time).OnComplete(StopSwimAnimatonFinished);
             }
         }
@@ -181,6 +181,7 @@ namespace DRATEREX.Town.Street
                 return;
             }
             isEating = true;
+            currentType = DuckType.eating;
             // Random start delay so a flock does not eat in unison.
             Invoke("PlayEatingAnimation",Random.Range(0f,1f));
         }
@@ -212,6 +213,7 @@ namespace DRATEREX.Town.Street
         {
             normalSvg.SetActive(true);
             endAnimation.gameObject.SetActive(false);
+            currentType = DuckType.idle;
             // isEating stays true for eatCoolDownTime after the end animation, blocking another
             // PlayEating.
             Invoke("EatFinished",eatCoolDownTime);
