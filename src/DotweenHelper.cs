@@ -64,9 +64,8 @@ public class DotweenHelper : MonoBehaviour
 
     public void Play ()
     {
-        // The snapshot is taken of this transform but restored onto initTargetTransform in Stop,
-        // so both should be the same object for the reset to be exact.
-        transformCopy = new TransformCopy(transform);
+        // The snapshot is taken of initTargetTransform and restored onto it in Stop.
+        transformCopy = new TransformCopy(initTargetTransform != null ? initTargetTransform : transform);
 
         if(initParamFromTransform != null)
             tweener = initTargetTransform.DORotate(initParamFromTransform.rotation.eulerAngles, initDuration).OnComplete(PlayTweens);
@@ -82,7 +81,7 @@ public class DotweenHelper : MonoBehaviour
         foreach (DG.Tweening.DOTweenAnimation ani in doTweenAnimations)
             ani.DOPause();
 
-        if(resetAfterStop)
+        if(resetAfterStop && transformCopy != null)
             transformCopy.CopyTo(initTargetTransform);
     }
 
