@@ -109,6 +109,7 @@ public class ItemDraggableVisualEffects : MonoBehaviour {
 	/// </summary>
 	public virtual void ResetToDefault() {
 		isCooking = false;
+		updateCookingEffect = false;
 		bakeTimer = 0f;
 
 		isDripping = false;
