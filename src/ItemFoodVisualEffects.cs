@@ -21,6 +21,9 @@ public class ItemFoodVisualEffects : ItemDraggableVisualEffects {
 	/// </summary>
 	protected override void UpdateEffectPositions() {
 		base.UpdateEffectPositions();
+		if (combineEffect == null) {
+			return;
+		}
 		float diff = steamEffect.transform.localPosition.y - drippingEffect.transform.localPosition.y;
 		combineEffect.transform.localPosition = drippingEffect.transform.localPosition.CopyChangeY(drippingEffect.transform.localPosition.y + diff / 2);
 	}
