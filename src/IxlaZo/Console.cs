@@ -124,6 +124,7 @@ namespace IxlaZo
 		{
 			if (this == Instance)
 			{
+				Application.logMessageReceived -= CaptureLog;
 				Instance = null;
 			}
 		}
