@@ -53,6 +53,11 @@ namespace IxlaZo.Overlay
                                 .Then(y =>
                                     {
                                         LoadInternetData();
+                                    })
+                                .Catch(e =>
+                                    {
+                                        IAP.Logger.Log("An error happened while loading cached data.\n" + e.Message + "\n" + e.StackTrace);
+                                        LoadInternetData();
                                     });
                         }
                         else
