@@ -182,6 +182,7 @@ namespace IxlaZo.Overlay.UI
             if (_iapData != null)
             {
                 FetchData(accessPoint);
+                LoadImages();
             }
             _ui.Show();
         }
