@@ -33,6 +33,11 @@ namespace IxlaZo.Overlay.UI {
 					var itemPlacement = new ItemPlacement(line, column);
 					var itemSize = itemData.GetAccessPointConfig(accessPoint).ItemSize;
 					if (itemSize == ItemSize.Large) {
+						if (column != 0) {
+							line++;
+							column = 0;
+							itemPlacement = new ItemPlacement(line, column);
+						}
 						uiItem = ui.UILargeItemsPool.PullOut();
 						line++;
 						column = 0;
