@@ -50,7 +50,7 @@ namespace IxlaZo.Overlay.Unity {
                 IAP.Logger.Log("Data loaded from cache : \n" + asset.text);
                 var iapData = IAPSerializer.ConvertToIAPData(asset.text);
                 _cachedBackendData = iapData;
-                _promise.Result=new BackendDataLoadingResult(iapData, LoadingError.CacheError);
+                _promise.Result=new BackendDataLoadingResult(iapData, LoadingError.None);
             }
         }
 
