@@ -54,8 +54,7 @@ namespace IxlaZo.Overlay.Unity {
 			_touchId = eventData.pointerId;
 			Vector2 touchPosition;
 			if (!Application.isEditor) {
-				var touch = Input.GetTouch(_touchId);
-				touchPosition = touch.position;
+				touchPosition = GetPointerPosition();
 			}
 			else {
 				touchPosition = Input.mousePosition;
@@ -82,8 +81,7 @@ namespace IxlaZo.Overlay.Unity {
 			Vector2 touchPosition = Vector2.zero;
 			if (_dragging) {
 				if (!Application.isEditor) {
-					var touch = Input.GetTouch(_touchId);
-					touchPosition = touch.position;
+					touchPosition = GetPointerPosition();
 				}
 				else {
 					touchPosition = Input.mousePosition;
@@ -100,6 +98,17 @@ namespace IxlaZo.Overlay.Unity {
 
 			_container.anchoredPosition += new Vector2(offset.x * _screenRatio.x * _widthScalingFactor,
 				offset.y * _screenRatio.y * _heightScalingFactor);
+		}
+
+		private Vector2 GetPointerPosition() {
+			for (var i = 0; i < Input.touchCount; i++) {
+				var touch = Input.GetTouch(i);
+				if (touch.fingerId == _touchId) {
+					return touch.position;
+				}
+			}
+
+			return Input.mousePosition;
 		}
 
 		private static Bounds ConvertRectToBound(RectTransform rectTransform, Camera camera) {
