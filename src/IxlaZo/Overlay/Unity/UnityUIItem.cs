@@ -43,8 +43,8 @@ namespace IxlaZo.Overlay.Unity
         private Data.Color _normalDescriptionColor;
         private bool _stickerEnabled;
         /// <summary>
-        /// Becomes true after the first GreyOut saves the normal colours. Until then, UnGreyOut
-        /// restores only the image.
+        /// True from the GreyOut that saves the normal colours until UnGreyOut restores them.
+        /// Otherwise, UnGreyOut restores only the image.
         /// </summary>
         private bool _hasBackedUpValues;
 
@@ -129,7 +129,10 @@ namespace IxlaZo.Overlay.Unity
             var grey = new Data.Color(_greyColor.r, _greyColor.g, _greyColor.b);
             // Must come before the Set calls below, or the grey would be saved as the normal
             // colour.
-            BackupValues();
+            if (!_hasBackedUpValues)
+            {
+                BackupValues();
+            }
             SetBuyButtonColor(grey);
             SetTitleColor(grey);
             SetDescriptionColor(grey);
@@ -139,7 +142,7 @@ namespace IxlaZo.Overlay.Unity
         private void UnGreyOut()
         {
             _image.UnGreyOut();
-            // An item that was never greyed has no saved colours, so only the image mask is reset.
+            // An item that is not greyed has no saved colours, so only the image mask is reset.
             if (!_hasBackedUpValues)
             {
                 return;
@@ -148,6 +151,7 @@ namespace IxlaZo.Overlay.Unity
             SetTitleColor(_normalTitleColor);
             SetDescriptionColor(_normalDescriptionColor);
             EnableSticker(_stickerEnabled);
+            _hasBackedUpValues = false;
         }
 
         private void BackupValues()
