@@ -73,7 +73,7 @@ public class ParticlePlayer : MonoBehaviour
         if (particle != null)
         {
             if (isPlaying)
-                StopParticle(particle);
+                StopParticle(particleInstance != null ? particleInstance : particle);
             else
                 PlayParticle(particle, -1);
         }
@@ -132,6 +132,9 @@ public class ParticlePlayer : MonoBehaviour
         else
         {
             var newParticle = StreetUtils.InstantiateParticle(particle, particleParent);
+
+            if (index < 0)
+                particleInstance = newParticle;
 
             // Replacing the field with the new instance makes later plays take the in-scene branch
             // instead of instantiating again.
