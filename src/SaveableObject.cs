@@ -34,7 +34,7 @@ public abstract class SaveableObject : MonoBehaviour, IDPRaycastReceiverSortingP
     
     public int DefaultLocationID {
         get {
-            return saveData.DefaultLocationId;   
+            return SaveData.DefaultLocationId;   
         }
     }
     
