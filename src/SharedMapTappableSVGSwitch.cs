@@ -24,7 +24,8 @@ public class SharedMapTappableSVGSwitch : MonoBehaviour
             receiver.OnTouchAndRelease -= OnTouched;
             receiver.OnTouchAndRelease += OnTouched;
         }
-        SetSVG(startingIndex);
+        index = startingIndex;
+        SetSVG(index);
     }
 
     private void OnTouched(DPRaycastHit hit)

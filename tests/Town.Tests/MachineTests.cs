@@ -158,6 +158,32 @@ namespace Town.Tests
         }
 
         [Fact]
+        public void ATappedPictureSwitchGoesOnFromItsStartingPicture()
+        {
+            SVGAsset[] pictures = Graphics(3);
+            SVGRenderer frame = null;
+            GameObject board = null;
+            Load(() =>
+            {
+                board = Area("Pictures", new Vector3(2f, 2f, 0f), 2f);
+                board.AddComponent<DPRaycastReceiver>();
+                SharedMapTappableSVGSwitch pictureSwitch = Add<SharedMapTappableSVGSwitch>(board);
+                Engine.Set(pictureSwitch, "renderer", frame = Svg(board, "Frame"));
+                Engine.Set(pictureSwitch, "svgs", pictures);
+                Engine.Set(pictureSwitch, "startingIndex", 1);
+                Engine.Set(pictureSwitch, "soundToPlay", "Lamp");
+                Engine.Set(pictureSwitch, "soundPlayer", manager.SoundPlayer);
+            });
+
+            Assert.Same(pictures[1], frame.vectorGraphics);
+            Tap(board.transform.position);
+            Assert.Same(pictures[2], frame.vectorGraphics);
+            Tap(board.transform.position);
+            Assert.Same(pictures[0], frame.vectorGraphics);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
         public void FoodDroppedOnFoodThatItGoesWithBecomesTheCombinedDish()
         {
             ItemConsumable potato = null, tomato = null;
