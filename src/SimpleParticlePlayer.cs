@@ -67,8 +67,8 @@ public class SimpleParticlePlayer : MonoBehaviour, IInitializeable
 
     public void Toggle()
     {
-        // isPlaying is set true by every play, even when the instance is dropped after playing, so
-        // Stop can then find nothing to stop.
+        // isPlaying is set true by every play, even when the instance is dropped after playing; a
+        // Stop that then finds nothing to stop only clears it.
         if (isPlaying)
             Stop();
         else
@@ -89,6 +89,8 @@ public class SimpleParticlePlayer : MonoBehaviour, IInitializeable
 
         if (particleInstance != null)
             StopParticle(particleInstance);
+        else
+            isPlaying = false;
     }
 
     public void DelayStop(float delayTime)
