@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class StartSceneAnimatorZenleTix : StartSceneAnimator
 {
-  public virtual void Initialize()
+  public override void Initialize()
   {
     base.Initialize();
     HideAnimal();
