@@ -41,6 +41,10 @@ public class StreetHouse1AlramClock : ItemDraggable {
 		animation.Stop();
 		particle.Stop();
 		animation.transform.localEulerAngles = Vector3.zero;
+		if (soundID != -1)
+		{
+			ItemSoundManager.Instance.StopCustomItemSound(soundID);
+		}
 		soundID = -1;
 	}
 
