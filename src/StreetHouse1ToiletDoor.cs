@@ -14,7 +14,7 @@ public class StreetHouse1ToiletDoor : DoorMechanism
     /// When closing, the door is drawn in front of the toilet front; once opening finishes it is
     /// drawn behind, just above the back.
     /// </summary>
-    public void ToggleDoor()
+    public override void ToggleDoor()
     {
         base.ToggleDoor();
         if (!isOpen)
