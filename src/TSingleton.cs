@@ -40,7 +40,8 @@ public class TSingleton<T> where T : class, new()
     {
         if (TSingleton<T>.s_instance != null)
         {
-            (TSingleton<T>.s_instance as TSingleton<T>).Dispose();
+            if (TSingleton<T>.s_instance is TSingleton<T>)
+                (TSingleton<T>.s_instance as TSingleton<T>).Dispose();
             // The next instance or GetInstance call builds a fresh object.
             TSingleton<T>.s_instance = default(T);
         }
