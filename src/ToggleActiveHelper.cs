@@ -70,6 +70,15 @@ public class ToggleActiveHelper : MonoBehaviour, IInitializeable
             soundID = -1;
         }
 
+        // The looping activate sound is stopped before its id is replaced by the deactivate sound.
+        if (isLoopSound && !isActive && soundID != -1 && soundName.Length > 0)
+        {
+            if (isStaticItem)
+                LocalSceneManager.Instance.SoundPlayer.Stop(soundID, fadeout);
+            else
+                ItemSoundManager.Instance.StopCustomItemSound(soundID);
+        }
+
         if (soundName.Length > 0)
         {
             if (isStaticItem)
