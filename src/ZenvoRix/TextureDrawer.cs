@@ -73,6 +73,7 @@ namespace ZenvoRix {
 
         public static MultiTextureQuality MultiTextureQuality = MultiTextureQuality.Off;
         public static Camera CameraToUse;
+        private static int liveDrawers;
 
         [HideInInspector] [SerializeField] private MultiTextureQuality _multiTextureQuality;
         [HideInInspector] [SerializeField] private Camera _cameraToUse;
@@ -82,6 +83,7 @@ namespace ZenvoRix {
         #region Event Functions
 
         private void Awake() {
+            liveDrawers++;
             if (!Application.isPlaying) {
                 return;
             }
@@ -139,11 +141,12 @@ namespace ZenvoRix {
             texturePixels = null;
             originalTexturePixels = null;
             stampPixels = null;
+            // The preloaded list is static, so only this drawer's texture is taken out of it.
+            preloadedTextures.Remove(newTexture);
             Destroy(newTexture);
-            // The preloaded list is static, so destroying any one drawer clears it for all
-            // instances.
-            preloadedTextures.Clear();
-            CameraToUse = null;
+            liveDrawers--;
+            if (liveDrawers <= 0)
+                CameraToUse = null;
             PaintingRaycaster.Unsubscribe(this);
         }
 
@@ -244,7 +247,11 @@ namespace ZenvoRix {
         public Texture2D GetCurrentTexture() {
             Texture2D output = new Texture2D(textureWidth, textureHeight, TextureFormat.RGBA32, false, true);
             // The raw data must be RGBA32 of the current texture size.
+            if (texturePixels == null) {
+                texturePixels = newTexture.GetRawTextureData();
+            }
             output.LoadRawTextureData(this.texturePixels);
+            output.Apply();
             return output;
         }
 
@@ -254,6 +261,8 @@ namespace ZenvoRix {
 
         public Texture2D SetUpTexture(Texture2D texture) {
             this.initTexture = texture;
+            texturePixels = null;
+            originalTexturePixels = null;
             textureWidth = texture.width;
             textureHeight = texture.height;
             // The paint target is always RGBA32, so pixel math can assume 4 bytes per texel.
@@ -267,7 +276,7 @@ namespace ZenvoRix {
 
         public Texture2D SetUpTexture(Texture2D texture, IntPtr preloadedPointer) {
             this.initTexture = texture;
-            this.originalTexturePixels = initTexture.GetRawTextureData();
+            this.originalTexturePixels = GetOriginalTexturePixels();
             textureWidth = texture.width;
             textureHeight = texture.height;
 
@@ -331,7 +340,7 @@ namespace ZenvoRix {
             if (drawingType == DrawingType.Restore && emptyTexture) {
 
                 if (originalTexturePixels == null) {
-                    this.originalTexturePixels = initTexture.GetRawTextureData();
+                    this.originalTexturePixels = GetOriginalTexturePixels();
                 }
                 if (texturePixels == null) {
                     texturePixels = newTexture.GetRawTextureData();
@@ -422,7 +431,7 @@ namespace ZenvoRix {
                 case DrawingType.Restore:
 
                     if (originalTexturePixels == null) {
-                        this.originalTexturePixels = initTexture.GetRawTextureData();
+                        this.originalTexturePixels = GetOriginalTexturePixels();
                     }
 
                     byte[] currentOriginalTexture = GetSubBytes(originalTexturePixels, startX, startY, visibleStampWidth, visibleStampHeight, textureWidth, textureHeight);
@@ -732,6 +741,19 @@ namespace ZenvoRix {
             if (value > 255)
                 return 255;
             return (byte) value;
+        }
+
+        private byte[] GetOriginalTexturePixels() {
+            // Read as Color32 so the bytes are RGBA32 whatever the import format is.
+            Color32[] pixels = initTexture.GetPixels32();
+            byte[] raw = new byte[pixels.Length * 4];
+            for (int i = 0; i < pixels.Length; i++) {
+                raw[i * 4] = pixels[i].r;
+                raw[i * 4 + 1] = pixels[i].g;
+                raw[i * 4 + 2] = pixels[i].b;
+                raw[i * 4 + 3] = pixels[i].a;
+            }
+            return raw;
         }
 
         private byte ClampByte(float value) {
