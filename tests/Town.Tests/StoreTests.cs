@@ -220,6 +220,32 @@ namespace Town.Tests
         }
 
         [Fact]
+        public void ALargeOfferAfterASmallOneTakesANewLineAndATileGreyedTwiceComesBackInItsColours()
+        {
+            StartSampleAndStore(RuntimePlatform.Android);
+            IAP.ShowStoreUI(IAP.SplashscreenAccessPoint);
+            UnityStoreUI store = Object.FindObjectOfType<UnityStoreUI>();
+
+            IAPBackendData data = IAPSerializer.ConvertToIAPData(Resources.Load<TextAsset>("IAP/jsonEnglish").text);
+            data.GetItem(School).AccessPointConfigs[0].Placement = 0;
+            data.GetItem(AllPlaces).AccessPointConfigs[0].Placement = 1;
+            data.GetItem(PoliceStation).AccessPointConfigs[0].Placement = 2;
+            UIItemDataFetcher.FetchData(data, store, IAP.SplashscreenAccessPoint, item => { });
+            Assert.Equal(new ItemPlacement(0, 0), Tile(store, School).Placement);
+            Assert.Equal(new ItemPlacement(1, 0), Tile(store, AllPlaces).Placement);
+            Assert.Equal(new ItemPlacement(2, 0), Tile(store, PoliceStation).Placement);
+
+            // The store greys every bought tile again on each purchase.
+            IUIItem bundle = Tile(store, AllPlaces);
+            IxlaZo.Overlay.Data.Color title = bundle.Title.LabelData.TextColor;
+            bundle.GreyedOut = true;
+            bundle.GreyedOut = true;
+            bundle.GreyedOut = false;
+            Assert.Equal(title, bundle.Title.LabelData.TextColor);
+            Assert.True(bundle.Sticker.StickerData.IsEnable);
+        }
+
+        [Fact]
         public void J19_CrossPromotionIconsFromRemoteSettingsOpenTheirLinkOnlyPastTheGate()
         {
             RegisterCPDeluxePrefab();
