@@ -71,8 +71,8 @@ namespace IxlaZo.Overlay
 			// timer.
 			var imageLoaderFlow = BuildImageLoaderFlow();
 			var iapLock = BuildIAPLock();
-			var starterUIController = new StoreUIController(storeUI, imageLoaderFlow, iapLock);
-			return starterUIController;
+			var storeUIController = new StoreUIController(storeUI, imageLoaderFlow, iapLock);
+			return storeUIController;
 		}
 
 		private ImageLoaderFlow BuildImageLoaderFlow()

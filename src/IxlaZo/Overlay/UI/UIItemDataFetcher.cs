@@ -92,10 +92,10 @@ namespace IxlaZo.Overlay.UI {
 
 		private static int IAPItemsPlacementSortingMethod(BackendItemData itemA, BackendItemData itemB,
 			string accessPoint) {
-			var temporaryItemConfigTemporaryItemConfigHtmlFixA = itemA.GetAccessPointConfig(accessPoint);
-			var temporaryItemConfigTemporaryItemConfigHtmlFixB = itemB.GetAccessPointConfig(accessPoint);
-			return temporaryItemConfigTemporaryItemConfigHtmlFixA.Placement.CompareTo(
-				temporaryItemConfigTemporaryItemConfigHtmlFixB.Placement);
+			var itemConfigA = itemA.GetAccessPointConfig(accessPoint);
+			var itemConfigB = itemB.GetAccessPointConfig(accessPoint);
+			return itemConfigA.Placement.CompareTo(
+				itemConfigB.Placement);
 		}
 	}
 }
