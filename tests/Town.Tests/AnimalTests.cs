@@ -8,7 +8,7 @@ using ZenvoRix;
 namespace Town.Tests
 {
     /// <summary>
-    /// Animals (J7), played with touches on House1's animal at (3, -3.5): hands at (2.2, -2.3) and
+    /// Animals, played with touches on House1's animal at (3, -3.5): hands at (2.2, -2.3) and
     /// (3.8, -2.3), mouth at (3, -0.95), hat slot at (3, -0.05), costume area at (3, -2.3).
     /// </summary>
     public class AnimalTests : PlayScene

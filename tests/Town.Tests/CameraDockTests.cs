@@ -10,7 +10,7 @@ using ZenvoRix;
 namespace Town.Tests
 {
     /// <summary>
-    /// The camera (J12) and the animal dock (J13) in House1, driven by touches in screen pixels
+    /// The camera and the animal dock in House1, driven by touches in screen pixels
     /// (pixel = 960 + 108 x, 540 + 108 y while the camera is at 0,0).
     /// </summary>
     public class CameraDockTests : TestScene

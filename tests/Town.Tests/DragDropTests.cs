@@ -100,7 +100,7 @@ namespace Town.Tests
     }
 
     /// <summary>
-    /// Drag and drop (J6): DPInput -> DPRaycastCamera -> DPDrag2D -> ItemDraggable -> SortedRaycaster
+    /// Drag and drop: DPInput -> DPRaycastCamera -> DPDrag2D -> ItemDraggable -> SortedRaycaster
     /// -> ActionArea.TriggerAction.
     /// </summary>
     public class DragDropTests : PlayScene

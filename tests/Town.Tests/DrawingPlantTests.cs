@@ -12,7 +12,7 @@ using ZenvoRix;
 namespace Town.Tests
 {
     /// <summary>
-    /// Blackboard painting (J14), the auto-painted puzzle (J15) and plants (J16), played with
+    /// Blackboard painting, the auto-painted puzzle and plants, played with
     /// touches in House1 with a blackboard or a garden added to its floor.
     /// </summary>
     public class DrawingPlantTests : TestScene
@@ -26,7 +26,7 @@ namespace Town.Tests
         private readonly List<SVGAsset> kinds = new List<SVGAsset>();
 
         [Fact]
-        public void J14_ACrayonDrawsWhereTheFingerGoesAndTheEraserBringsTheOriginalBack()
+        public void ACrayonDrawsWhereTheFingerGoesAndTheEraserBringsTheOriginalBack()
         {
             LoadHouse(BuildBlackboard);
             Drag(new Vector3(1f, 2f), new Vector3(3f, 2f));
@@ -51,7 +51,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J15_ANumberCardOnTheBoardErasesItThenPaintsAndRevealsASum()
+        public void ANumberCardOnTheBoardErasesItThenPaintsAndRevealsASum()
         {
             LoadHouse(BuildBlackboard);
             MathPictureItem card = Card("NumberMath");
@@ -136,7 +136,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J16_ADroppedSeedGrowsUnderTheLightStageByStageAndGivesAFlower()
+        public void ADroppedSeedGrowsUnderTheLightStageByStageAndGivesAFlower()
         {
             LoadHouse(floor => BuildGarden(floor, 1));
             PlantSlot slot = Slot(0);

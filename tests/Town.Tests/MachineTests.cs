@@ -11,13 +11,13 @@ using ZenvoRix;
 namespace Town.Tests
 {
     /// <summary>
-    /// Cooking and machines (J8), dispensers and checkout (J9), disposal (J10) and tap props (J11),
+    /// Cooking and machines, dispensers and checkout, disposal and tap props,
     /// played with touches on machines built onto the floor of House1.
     /// </summary>
     public class MachineTests : MachineScene
     {
         [Fact]
-        public void J8_OvenClosesOnFoodThenBakesItBrownWithSteam()
+        public void OvenClosesOnFoodThenBakesItBrownWithSteam()
         {
             StreetHouse1Oven oven = null;
             DoorMechanism door = null;
@@ -49,7 +49,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J9_TappedGeneratorGivesAnItemThatTheBeltCarriesToTheTill()
+        public void TappedGeneratorGivesAnItemThatTheBeltCarriesToTheTill()
         {
             ItemTapGenerator basket = null;
             Load(() =>
@@ -80,7 +80,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J10_TrashBinSwallowsADroppedItemWithAJumpAndAShrink()
+        public void TrashBinSwallowsADroppedItemWithAJumpAndAShrink()
         {
             StreetHouse1TrashBinArea bin = null;
             StreetSVGAnimator lid = null;
@@ -123,7 +123,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J11_TappedLampPullsItsCordAndFadesTheRoomDarkThenLight()
+        public void TappedLampPullsItsCordAndFadesTheRoomDarkThenLight()
         {
             StreetHouse1LivingRoomLamp lamp = null;
             SVGRenderer darkness = null;

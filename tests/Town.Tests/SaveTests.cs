@@ -20,7 +20,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J3_TheHouseStartsFromTheDefaultsAndComesBackAsItWasLeft()
+        public void TheHouseStartsFromTheDefaultsAndComesBackAsItWasLeft()
         {
             NewRun();
             LoadHouse();
@@ -42,7 +42,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J4_PauseSavesTheSceneUnlessSandboxedAndAnotherGamesSaveIsNoticedOnResume()
+        public void PauseSavesTheSceneUnlessSandboxedAndAnotherGamesSaveIsNoticedOnResume()
         {
             NewRun();
             LoadHouse();

@@ -24,9 +24,9 @@ using Object = UnityEngine.Object;
 namespace Town.Tests
 {
     /// <summary>
-    /// The store overlay, its billing, the parental gate, cross-promotion, texts and log console
-    /// (J18, J19, J20). The overlay's scene and the CPDeluxe prefab are built here, as the host builds
-    /// the game's scenes.
+    /// The store overlay, its billing, the parental gate, cross-promotion, texts and log console.
+    /// The overlay's scene and the CPDeluxe prefab are built here, as the host builds the game's
+    /// scenes.
     /// </summary>
     public class StoreTests : TestScene, IDisposable
     {
@@ -66,7 +66,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J18_SampleSetsUpTheStoreOpensAtStartAndAPurchasePastTheGateFailsUnpaidAndStaysOwnedWhenPaid()
+        public void SampleSetsUpTheStoreOpensAtStartAndAPurchasePastTheGateFailsUnpaidAndStaysOwnedWhenPaid()
         {
             StartSampleAndStore(RuntimePlatform.Android);
             Engine.ClickGUI("Show Starter");
@@ -246,7 +246,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J19_CrossPromotionIconsFromRemoteSettingsOpenTheirLinkOnlyPastTheGate()
+        public void CrossPromotionIconsFromRemoteSettingsOpenTheirLinkOnlyPastTheGate()
         {
             RegisterCPDeluxePrefab();
             // The test tool is the program's caller: it launches the DP modules, initialises
@@ -279,7 +279,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void J20_OverlayTextsFallBackToEnglishAndToggleLogShowsTheLogViewer()
+        public void OverlayTextsFallBackToEnglishAndToggleLogShowsTheLogViewer()
         {
             Engine.SystemLanguage = SystemLanguage.German;
             Assert.Equal("In-app purchases are disabled on this device.", LanguageManager.GetManager().GetSnippet("IAPDisabledOnDevice"));
