@@ -72,12 +72,7 @@ public class ToggleActiveHelper : MonoBehaviour, IInitializeable
 
         // The looping activate sound is stopped before its id is replaced by the deactivate sound.
         if (isLoopSound && !isActive && soundID != -1 && soundName.Length > 0)
-        {
-            if (isStaticItem)
-                LocalSceneManager.Instance.SoundPlayer.Stop(soundID, fadeout);
-            else
-                ItemSoundManager.Instance.StopCustomItemSound(soundID);
-        }
+            StopLoopSound();
 
         if (soundName.Length > 0)
         {
@@ -90,12 +85,7 @@ public class ToggleActiveHelper : MonoBehaviour, IInitializeable
         // The deactivate sound just started is stopped at once for looping items, with a fade for
         // static items.
         if (isLoopSound && !isActive && soundID != -1)
-        {
-            if (isStaticItem)
-                LocalSceneManager.Instance.SoundPlayer.Stop(soundID, fadeout);
-            else
-                ItemSoundManager.Instance.StopCustomItemSound(soundID);
-        }
+            StopLoopSound();
         
         if (effectController != null)
         {
@@ -104,6 +94,14 @@ public class ToggleActiveHelper : MonoBehaviour, IInitializeable
             else 
                 effectController.Stop();
         }
+    }
+
+    private void StopLoopSound()
+    {
+        if (isStaticItem)
+            LocalSceneManager.Instance.SoundPlayer.Stop(soundID, fadeout);
+        else
+            ItemSoundManager.Instance.StopCustomItemSound(soundID);
     }
 
     protected void SetGameObjectsActive(bool _isActive)
