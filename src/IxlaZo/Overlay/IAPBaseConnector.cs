@@ -54,10 +54,9 @@ namespace IxlaZo.Overlay
             // removes both, so a later setup does not double-subscribe.
             _iapBase.OnSetupWasSuccessful += HandleOnSetupWasSuccessful;
             _iapBase.OnSetupWasUnsuccessful += HandleOnSetupWasUnsuccessful;
-            _iapBase.Setup(platform,iapItemDatabase);
-            // Set after Setup returns. If Setup completes synchronously, this leaves the flag true
-            // after success has cleared it.
+            // Set before Setup, so a result reported at once clears it.
             _isBeingSetup = true;
+            _iapBase.Setup(platform,iapItemDatabase);
             return _setupIAPBaseConnectorPromise;
         }
         private void HandleOnSetupWasSuccessful(List<BaseItemData> boughtItems)
