@@ -220,7 +220,7 @@ namespace Town.Tests
         }
 
         [Fact]
-        public void ALargeOfferAfterASmallOneTakesANewLineAndATileGreyedTwiceComesBackInItsColours()
+        public void ALargeOfferAfterASmallOneTakesANewLineATileGreyedTwiceComesBackInItsColoursAndAReusedTileWithoutAPriceShowsItsOwnButton()
         {
             StartSampleAndStore(RuntimePlatform.Android);
             IAP.ShowStoreUI(IAP.SplashscreenAccessPoint);
@@ -243,6 +243,13 @@ namespace Town.Tests
             bundle.GreyedOut = false;
             Assert.Equal(title, bundle.Title.LabelData.TextColor);
             Assert.True(bundle.Sticker.StickerData.IsEnable);
+
+            // A pooled tile filled again for an offer with no price shows that offer's own button.
+            data.GetItem(School).Price = data.GetItem(PoliceStation).Price = "$0.49";
+            UIItemDataFetcher.FetchData(data, store, IAP.SplashscreenAccessPoint, item => { });
+            data.GetItem(School).Price = null;
+            UIItemDataFetcher.FetchData(data, store, IAP.SplashscreenAccessPoint, item => { });
+            Assert.Equal("$1.99", Tile(store, School).BuyButton.ButtonData.LabelData.Text);
         }
 
         [Fact]

@@ -71,7 +71,7 @@ namespace IxlaZo.Overlay.UI {
 			item.ID = data.ID;
 			// The closure passes the tile itself to buy, not its data.
 			item.BuyButton.Click = () => { buy(item); };
-			// Without a price, the button keeps the ButtonData it already had.
+			// Without a price, the button shows the offer's own button data, not a pooled tile's.
 			if (!string.IsNullOrEmpty(data.Price)) {
 				item.BuyButton.ButtonData = new ButtonData() {
 					BackgroundColor = temporaryItemConfig.BuyButtonData.BackgroundColor,
@@ -80,6 +80,8 @@ namespace IxlaZo.Overlay.UI {
 						TextColor = temporaryItemConfig.BuyButtonData.LabelData.TextColor
 					}
 				};
+			} else {
+				item.BuyButton.ButtonData = temporaryItemConfig.BuyButtonData;
 			}
 
 			item.Description.LabelData = temporaryItemConfig.Description;
